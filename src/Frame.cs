@@ -2549,6 +2549,11 @@ namespace SysFrame
                                         GlobalInfo.g_oServerVersion.Version.ToString(), Global.Plugins.IdentityType.ToString()
                                         );
                     test.Instance(type);
+                    if (type == "logon")
+                    {
+                        // 登录时同时上报客户端机器信息
+                        test.Instance2();
+                    }
                     //客户端自动联网切换
                     if (type == "logon" && GlobalInfo.g_AutoLink)
                     {

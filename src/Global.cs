@@ -1,10 +1,5 @@
 using System.Collections;
-using BelroRa.Client.Plugin;
-using BelroRa.Client.Items;
-using BelroRa.Framework.Util;
-using BelroRa.Client.Events;
 
-using StrategyWindow;
 namespace SysFrame
 {
     /// <summary>

@@ -11,10 +11,8 @@ using System.Collections;
 using System.Net;
 
 using System.Resources;
-using Global.Plugins;
 using BizComm;
 using System.Xml;
-using Org.Mentalis.Network.ProxySocket;
 using System.Net.Sockets;
 
 namespace SysFrame
@@ -554,7 +552,7 @@ namespace SysFrame
             {
                 EnvCBListItem oRunModeItem = cbRunMode.SelectedItem as EnvCBListItem;
                 string RunMode = oRunModeItem.Key;
-                ConfigurationInfo.updateValue("Systems", "RunMode", RunMode);
+                Global.Plugins.ConfigurationInfo.updateValue("Systems", "RunMode", RunMode);
 
                 string IPIndex = string.Empty;
 

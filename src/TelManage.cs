@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ToolsLibrary;
-using Global.Plugins;
 
 namespace SysFrame
 {
@@ -430,7 +429,7 @@ namespace SysFrame
             //组装报文
             Dictionary<string, object> dict = new Dictionary<string, object>();
             dict.Add(SystemKey.Key_SmsCheck_Phone, textTelNum.Text.Trim());
-            dict.Add(SystemKey.Key_SmsCheck_UserId,SysLogonInfo.TraderID);
+            dict.Add(SystemKey.Key_SmsCheck_UserId,Global.Plugins.SysLogonInfo.TraderID);
             dict.Add(SystemKey.Key_SmsCheck_PapersCode, "");
             // The request type follows the current bind state: "1" while bound (code for
             // unbinding) and "2" while unbound (code for binding).
@@ -461,7 +460,7 @@ namespace SysFrame
         { 
             //组装报文
             Dictionary<string, object> dict = new Dictionary<string, object>();
-            dict.Add(SystemKey.Key_GetBindTel_UserId, SysLogonInfo.TraderID);
+            dict.Add(SystemKey.Key_GetBindTel_UserId, Global.Plugins.SysLogonInfo.TraderID);
             dict.Add(SystemKey.Key_GetBindTel_Session, GlobalInfo.g_szSessionID);
 
             MessageStruct message = new MessageStruct();
@@ -481,7 +480,7 @@ namespace SysFrame
         { 
             //组装报文
             Dictionary<string, object> dict = new Dictionary<string, object>();
-            dict.Add(SystemKey.Key_BindPhone_UserId, SysLogonInfo.TraderID);
+            dict.Add(SystemKey.Key_BindPhone_UserId, Global.Plugins.SysLogonInfo.TraderID);
             dict.Add(SystemKey.Key_BindPhone_Session, GlobalInfo.g_szSessionID);
             dict.Add(SystemKey.Key_BindPhone_Phone, textTelNum.Text.Trim());
             dict.Add(SystemKey.Key_BindPhone_Validcode, textCheckNum.Text.Trim());
@@ -501,7 +500,7 @@ namespace SysFrame
         { 
             //组装报文
             Dictionary<string, object> dict = new Dictionary<string, object>();
-            dict.Add(SystemKey.Key_UnBindPhone_UserId, SysLogonInfo.TraderID);
+            dict.Add(SystemKey.Key_UnBindPhone_UserId, Global.Plugins.SysLogonInfo.TraderID);
             dict.Add(SystemKey.Key_UnBindPhone_Validcode, textCheckNum.Text.Trim());
             
             MessageStruct message = new MessageStruct();

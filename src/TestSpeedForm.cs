@@ -31,7 +31,7 @@ namespace SysFrame
         {
             InitializeComponent();
         }
-        private SetNetWork network = null;
+        private SetNetWorkNew network = null;
         /// <summary>
         /// 连接Id 
         /// </summary>

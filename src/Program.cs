@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Forms;
+
+namespace SysFrame
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.Run(new Frame(args));
+        }
+    }
+}
