@@ -407,7 +407,7 @@ namespace SysFrame
             bool bSuc = true;
             try
             {
-                string szFile = "Config\\CustomProperties.xml";
+                string szFile = "Config/CustomProperties.xml";
                 if (Global.cProperties == null)
                 {
                     Global.cProperties = new SysFrame.util.CustomProperties();
@@ -427,8 +427,8 @@ namespace SysFrame
                 }
                 else
                 {
-                    Global.cProperties.ImagePath = "Custom\\Main.jpg";
-                    Global.cProperties.IconPath = "Custom\\logo.ico";
+                    Global.cProperties.ImagePath = "Custom/Main.jpg";
+                    Global.cProperties.IconPath = "Custom/logo.ico";
                     Global.cProperties.Title = "贵金属交易系统交易软件";
                 }
 

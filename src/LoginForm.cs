@@ -170,6 +170,8 @@ namespace SysFrame
             InitEnvrionment();
             BindEnvironment();
             myPlugin = plugin;
+            // 先创建窗口句柄：验证码查询的回调只在句柄存在时更新界面，本机服务器应答很快
+            CreateHandle();
             updatePic();
             if (_IsAgency)
             {
@@ -1028,8 +1030,8 @@ namespace SysFrame
             }
         }
 
-        private string userNameFile = "UserFile\\user.memory";
-        private string agencyUserNameFile = "UserFile\\agencyUser.memory";
+        private string userNameFile = "UserFile/user.memory";
+        private string agencyUserNameFile = "UserFile/agencyUser.memory";
 
         //记忆交易账号
         private void recordUsername(string username)

@@ -118,7 +118,16 @@ namespace StubPlugins
                 LoadErrorInfo = "载入交易数据" + szError;
                 return;
             }
-            m_oForm.Invoke(new MethodInvoker(delegate { ShowData(xeBody); }));
+            // 界面尚未显示（没有句柄）时可直接填数据
+            MethodInvoker oShow = delegate { ShowData(xeBody); };
+            if (m_oForm.IsHandleCreated)
+            {
+                m_oForm.Invoke(oShow);
+            }
+            else
+            {
+                oShow();
+            }
             h("载入完成", 100);
             IsLoad = true;
             StartPolling();
