@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SysFrame.Tests
+{
+    /// <summary>
+    /// 测试环境：程序目录为当前目录，交易服务器替身在配置的本机端口上运行（数据为临时副本）
+    /// </summary>
+    public static class TestEnv
+    {
+        private static TradeServer.TradeServer s_oServer;
+        public static readonly StringWriter ServerOutput = new StringWriter();
+
+        public static string Dir
+        {
+            get { return AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
+        /// 启动（一次）交易服务器替身
+        /// </summary>
+        public static TradeServer.TradeServer Server
+        {
+            get
+            {
+                if (s_oServer == null)
+                {
+                    string szData = Path.Combine(Path.GetTempPath(), "TradeServer-" + Guid.NewGuid().ToString("N") + ".xml");
+                    File.Copy(Path.Combine(Dir, "TradeServer.xml"), szData);
+                    s_oServer = new TradeServer.TradeServer(szData);
+                    s_oServer.Output = TextWriter.Synchronized(ServerOutput);
+                    s_oServer.Start(new[] { 18080, 18081, 18082, 18083, 18090, 18091 });
+                }
+                return s_oServer;
+            }
+        }
+
+        /// <summary>
+        /// 新用户的客户端：无自定义配置、无记忆账号、插件重新加载
+        /// </summary>
+        public static void Reset()
+        {
+            Environment.CurrentDirectory = Dir;
+            foreach (string szFile in new[] { "Config/SetNetWork.xml", "Proxy.ini" })
+            {
+                File.Delete(szFile);
+            }
+            if (Directory.Exists("UserFile"))
+            {
+                Directory.Delete("UserFile", true);
+            }
+            ToolsLibrary.GlobalInfo.g_oServerVersion = new ToolsLibrary.ServerProtocolVersion();
+            ToolsLibrary.GlobalInfo.g_szSessionID = string.Empty;
+            ToolsLibrary.GlobalInfo.g_oAnalyzeVersion.LoadProtocolVersionInfoFile();
+            Global.Plugins = new PluginServices();
+            Global.Plugins.FindPlugins(Path.Combine(Dir, "Plugins"));
+        }
+
+        /// <summary>
+        /// 私有成员
+        /// </summary>
+        public static T Get<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>
+        /// 调用私有方法（界面事件处理）
+        /// </summary>
+        public static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+    }
+
+    /// <summary>
+    /// 界面驱动：在独立的 STA 线程上运行，消息框按预定的回答关闭
+    /// </summary>
+    public static class Ui
+    {
+        private static readonly Queue<DialogResult> s_queAnswer = new Queue<DialogResult>();
+        private static readonly List<KeyValuePair<Type, Action<Form>>> s_lstHandler = new List<KeyValuePair<Type, Action<Form>>>();
+
+        /// <summary>
+        /// 弹出过的消息框文字
+        /// </summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>
+        /// 在新的界面线程上运行测试体
+        /// </summary>
+        public static void Run(Action body)
+        {
+            Exception oError = null;
+            Thread th = new Thread(delegate ()
+            {
+                System.Windows.Forms.Timer oTimer = new System.Windows.Forms.Timer();
+                oTimer.Interval = 100;
+                oTimer.Tick += delegate { AnswerMessageBox(); RunHandlers(); };
+                oTimer.Start();
+                try
+                {
+                    body();
+                }
+                catch (Exception ex)
+                {
+                    oError = ex;
+                }
+                oTimer.Dispose();
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    f.Dispose();
+                }
+            });
+            th.SetApartmentState(ApartmentState.STA);
+            lock (s_queAnswer)
+            {
+                s_queAnswer.Clear();
+                s_lstHandler.Clear();
+                Messages.Clear();
+            }
+            th.Start();
+            th.Join();
+            if (oError != null)
+            {
+                throw new Exception(oError.Message, oError);
+            }
+        }
+
+        /// <summary>
+        /// 下一个消息框的回答
+        /// </summary>
+        public static void Answer(DialogResult result)
+        {
+            lock (s_queAnswer)
+            {
+                s_queAnswer.Enqueue(result);
+            }
+        }
+
+        /// <summary>
+        /// 某类窗体出现（包括模态对话框）时执行一次
+        /// </summary>
+        public static void When<T>(Action<T> action) where T : Form
+        {
+            s_lstHandler.Add(new KeyValuePair<Type, Action<Form>>(typeof(T), f => action((T)f)));
+        }
+
+        private static void RunHandlers()
+        {
+            foreach (KeyValuePair<Type, Action<Form>> kvp in s_lstHandler.ToList())
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(o => kvp.Key.IsInstanceOfType(o) && o.Visible);
+                if (f != null)
+                {
+                    s_lstHandler.Remove(kvp);
+                    kvp.Value(f);
+                }
+            }
+        }
+
+        private static void AnswerMessageBox()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (f.GetType().Name != "MessageBoxForm" || !f.Visible)
+                {
+                    continue;
+                }
+                string szText = f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Where(fi => fi.FieldType == typeof(string)).Select(fi => (string)fi.GetValue(f)).FirstOrDefault(s => !string.IsNullOrEmpty(s) && s != f.Text);
+                lock (s_queAnswer)
+                {
+                    Messages.Add(szText ?? f.Text);
+                    f.DialogResult = s_queAnswer.Count > 0 ? s_queAnswer.Dequeue() : DialogResult.OK;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 处理界面消息直到条件成立，超时返回 false
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 15000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (sw.ElapsedMilliseconds > milliseconds)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 处理界面消息一段时间
+        /// </summary>
+        public static void Pump(int milliseconds)
+        {
+            WaitFor(() => false, milliseconds);
+        }
+
+        /// <summary>
+        /// 打开的某类窗体
+        /// </summary>
+        public static T Find<T>() where T : Form
+        {
+            return Application.OpenForms.OfType<T>().FirstOrDefault();
+        }
+    }
+}
