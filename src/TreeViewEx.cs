@@ -31,6 +31,11 @@ namespace SysFrame
             // Base painting goes into a bitmap the size of the clip rectangle. The result is then
             // drawn back at the clip origin in one call.
             Rectangle rc = e.ClipRectangle;
+            // 空的重绘区域无法创建缓冲位图
+            if (rc.Width == 0 || rc.Height == 0)
+            {
+                return;
+            }
 
             //创建绘制缓冲的GDI对象
             Bitmap memberimage = new Bitmap(rc.Width, e.ClipRectangle.Height);
@@ -41,8 +46,6 @@ namespace SysFrame
 
             //执行绘制
             base.OnPaint(newpe);
-
-            memberimage.Save("c:\\" + indeximage + ".jpg");
 
             indeximage++;
 

@@ -85,6 +85,7 @@ namespace StubPlugins
             }
             GlobalInfo.g_szSessionID = xeBody.GetAttribute("session_id");
             Host.IdentityType = xeBody.GetAttribute("identity");
+            LoadPluginConfigInfo(Host.IdentityType);
             GlobalInfo.g_enMemberCompetence = (enMemberCompetence)Enum.Parse(typeof(enMemberCompetence), xeBody.GetAttribute("competence"));
             oInfo.ChgPWD = xeBody.GetAttribute("chg_pwd");
             oInfo.LastTime = xeBody.GetAttribute("last_time");

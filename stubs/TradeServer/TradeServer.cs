@@ -256,6 +256,8 @@ namespace TradeServer
                         return Success(Attributes("version", PortVersion(port)), string.Empty);
                     case "get_captcha":
                         return Captcha();
+                    case "get_agreement":
+                        return Success(string.Empty, SecurityElement.Escape(Data("Agreement").GetAttribute("Content")));
                     case "logon":
                         return Logon(p, port, clientIp);
                     case "agency_logon":
@@ -291,8 +293,6 @@ namespace TradeServer
                         xeAccount.SetAttribute("ChgPwd", "0");
                         Save();
                         return Success(string.Empty, string.Empty);
-                    case "get_agreement":
-                        return Success(string.Empty, SecurityElement.Escape(Data("Agreement").GetAttribute("Content")));
                     case "get_trader_data":
                         return Success(Attributes("交易账号", szUser, "姓名", xeAccount.GetAttribute("Name"), "可用资金", xeAccount.GetAttribute("Funds")), Rows(xeAccount, "Position"));
                     case "get_messages":

@@ -14,9 +14,13 @@ namespace SysFrame.Tests
     /// </summary>
     public class FrameTests
     {
+        public Frame Start()
+        {
+            return StartFrame();
+        }
+
         private static Frame StartFrame()
         {
-            TradeServer.TradeServer oServer = TestEnv.Server;
             TestEnv.Reset();
             // 启动后自动点击交易节点，登录框出现即关闭
             Ui.When<LoginForm>(f => f.Close());

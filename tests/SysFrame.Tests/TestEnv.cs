@@ -45,11 +45,12 @@ namespace SysFrame.Tests
         }
 
         /// <summary>
-        /// 新用户的客户端：无自定义配置、无记忆账号、插件重新加载
+        /// 新用户的客户端：无自定义配置、无记忆账号、插件重新加载；可指定当前环境
         /// </summary>
-        public static void Reset()
+        public static void Reset(string environment = null)
         {
             Environment.CurrentDirectory = Dir;
+            Assert.NotNull(Server);
             foreach (string szFile in new[] { "Config/SetNetWork.xml", "Proxy.ini" })
             {
                 File.Delete(szFile);
@@ -62,6 +63,10 @@ namespace SysFrame.Tests
             ToolsLibrary.GlobalInfo.g_szSessionID = string.Empty;
             ToolsLibrary.GlobalInfo.g_oAnalyzeVersion.LoadProtocolVersionInfoFile();
             Global.Plugins = new PluginServices();
+            if (environment != null)
+            {
+                Global.Plugins.ConfigurationInfo.updateValue("Systems", "CurEnvironmentKey", environment);
+            }
             Global.Plugins.FindPlugins(Path.Combine(Dir, "Plugins"));
         }
 
@@ -88,6 +93,8 @@ namespace SysFrame.Tests
     public static class Ui
     {
         private static readonly Queue<DialogResult> s_queAnswer = new Queue<DialogResult>();
+        private static readonly List<Form> s_lstAnswered = new List<Form>();
+        private static Exception s_exHandler;
         private static readonly List<KeyValuePair<Type, Action<Form>>> s_lstHandler = new List<KeyValuePair<Type, Action<Form>>>();
 
         /// <summary>
@@ -96,13 +103,31 @@ namespace SysFrame.Tests
         public static readonly List<string> Messages = new List<string>();
 
         /// <summary>
-        /// 在新的界面线程上运行测试体
+        /// 在新的界面线程上运行测试体（主窗体关闭时会结束所在线程的消息循环，所以每个测试一个线程）
         /// </summary>
         public static void Run(Action body)
         {
+            lock (s_queAnswer)
+            {
+                s_queAnswer.Clear();
+                s_lstHandler.Clear();
+                s_lstAnswered.Clear();
+                s_exHandler = null;
+                Messages.Clear();
+            }
             Exception oError = null;
             Thread th = new Thread(delegate ()
             {
+                // 与 Application.Run 一样，后台任务的完成回到界面线程。Mono 的 WindowsFormsSynchronizationContext
+                // 把投递交给一个静态控件，它属于最先建立该上下文的线程，所以换成本线程的控件
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                Control oMarshal = new Control();
+                oMarshal.CreateControl();
+                FieldInfo fiMarshal = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+                if (fiMarshal != null)
+                {
+                    fiMarshal.SetValue(null, oMarshal);
+                }
                 System.Windows.Forms.Timer oTimer = new System.Windows.Forms.Timer();
                 oTimer.Interval = 100;
                 oTimer.Tick += delegate { AnswerMessageBox(); RunHandlers(); };
@@ -115,25 +140,28 @@ namespace SysFrame.Tests
                 {
                     oError = ex;
                 }
-                oTimer.Dispose();
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                oError = s_exHandler ?? oError;
+                foreach (Form f in OpenForms())
                 {
                     f.Dispose();
                 }
+                oTimer.Dispose();
             });
             th.SetApartmentState(ApartmentState.STA);
-            lock (s_queAnswer)
-            {
-                s_queAnswer.Clear();
-                s_lstHandler.Clear();
-                Messages.Clear();
-            }
             th.Start();
             th.Join();
             if (oError != null)
             {
                 throw new Exception(oError.Message, oError);
             }
+        }
+
+        /// <summary>
+        /// 界面线程上未处理的异常记为测试失败
+        /// </summary>
+        static Ui()
+        {
+            Application.ThreadException += (sender, e) => s_exHandler = s_exHandler ?? e.Exception;
         }
 
         /// <summary>
@@ -155,33 +183,61 @@ namespace SysFrame.Tests
             s_lstHandler.Add(new KeyValuePair<Type, Action<Form>>(typeof(T), f => action((T)f)));
         }
 
+        /// <summary>
+        /// 动作在窗体自己的线程上、在计时器事件之外执行（登录框的提示可能在工作线程上弹出）
+        /// </summary>
         private static void RunHandlers()
         {
             foreach (KeyValuePair<Type, Action<Form>> kvp in s_lstHandler.ToList())
             {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(o => kvp.Key.IsInstanceOfType(o) && o.Visible);
+                Form f = OpenForms().FirstOrDefault(o => kvp.Key.IsInstanceOfType(o) && o.Visible && o.IsHandleCreated);
                 if (f != null)
                 {
                     s_lstHandler.Remove(kvp);
-                    kvp.Value(f);
+                    f.BeginInvoke(new MethodInvoker(delegate
+                    {
+                        try
+                        {
+                            kvp.Value(f);
+                        }
+                        catch (Exception ex)
+                        {
+                            s_exHandler = s_exHandler ?? ex;
+                        }
+                    }));
                 }
+            }
+        }
+
+        public static string Dump()
+        {
+            return string.Join("|", Messages) + " forms: " + string.Join(",", OpenForms().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.IsHandleCreated));
+        }
+
+        private static List<Form> OpenForms()
+        {
+            lock (Application.OpenForms)
+            {
+                return Application.OpenForms.Cast<Form>().ToList();
             }
         }
 
         private static void AnswerMessageBox()
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            foreach (Form f in OpenForms())
             {
-                if (f.GetType().Name != "MessageBoxForm" || !f.Visible)
+                if (f.GetType().Name != "MessageBoxForm" || !f.Visible || !f.IsHandleCreated || s_lstAnswered.Contains(f))
                 {
                     continue;
                 }
+                s_lstAnswered.Add(f);
                 string szText = f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                     .Where(fi => fi.FieldType == typeof(string)).Select(fi => (string)fi.GetValue(f)).FirstOrDefault(s => !string.IsNullOrEmpty(s) && s != f.Text);
                 lock (s_queAnswer)
                 {
                     Messages.Add(szText ?? f.Text);
-                    f.DialogResult = s_queAnswer.Count > 0 ? s_queAnswer.Dequeue() : DialogResult.OK;
+                    DialogResult enAnswer = s_queAnswer.Count > 0 ? s_queAnswer.Dequeue() : DialogResult.OK;
+                    f.BeginInvoke(new MethodInvoker(() => f.DialogResult = enAnswer));
                 }
             }
         }
