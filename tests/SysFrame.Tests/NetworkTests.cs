@@ -1,0 +1,105 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using System.Xml;
+using HttpTrade.Zenvovel.MEBS.Lib;
+using Xunit;
+
+namespace SysFrame.Tests
+{
+    /// <summary>
+    /// 网络设置（J6）与自动选择链路（J7）
+    /// </summary>
+    public class NetworkTests
+    {
+        private static object Cell(DataGridView grid, int row, string column)
+        {
+            return grid.Rows[row].Cells[column].Value;
+        }
+
+        [Fact]
+        public void NetworkSettingsTestSpeedChooseOneRowAndSave()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                SetNetWorkNew fNet = new SetNetWorkNew("Real");
+                fNet.Show();
+                DataGridView dgServers = TestEnv.Get<DataGridView>(fNet, "dv_testspeed");
+                Assert.Equal(3, dgServers.Rows.Count);
+                Assert.Equal(new[] { "启用", "启用", "不启用" }, Enumerable.Range(0, 3).Select(i => (string)Cell(dgServers, i, "IPAddress")).ToArray());
+                Assert.Equal(true, Cell(dgServers, 0, "select"));
+
+                TestEnv.Get<Button>(fNet, "b_test").PerformClick();
+                Assert.True(TestEnv.Get<Control>(fNet, "loadingCircle1").Visible);
+                Assert.True(Ui.WaitFor(() => TestEnv.Get<Button>(fNet, "b_test").Enabled));
+                string[] aszLabel = { "快", "中", "慢", "很慢" };
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.EndsWith("ms", (string)Cell(dgServers, i, "SpeedInfo"));
+                    Assert.Contains((string)Cell(dgServers, i, "NetSpeed"), aszLabel);
+                }
+                Assert.Equal(DBNull.Value, Cell(dgServers, 2, "SpeedInfo"));
+
+                TestEnv.Call(fNet, "dv_testspeed_CellMouseDown", dgServers, new DataGridViewCellMouseEventArgs(0, 2, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                Assert.Equal(true, Cell(dgServers, 0, "select"));
+                TestEnv.Call(fNet, "dv_testspeed_CellMouseDown", dgServers, new DataGridViewCellMouseEventArgs(0, 1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                Assert.Equal(new object[] { false, true, false }, Enumerable.Range(0, 3).Select(i => Cell(dgServers, i, "select")).ToArray());
+
+                TestEnv.Get<ComboBox>(fNet, "cbRunMode").SelectedIndex = 1;
+                TestEnv.Get<Button>(fNet, "b_ok").PerformClick();
+                Assert.Equal(DialogResult.OK, fNet.DialogResult);
+                Hashtable htConfig = Global.Plugins.ConfigurationInfo.getSection("Systems");
+                Assert.Equal("1", htConfig["RunMode"]);
+                foreach (string szKey in new[] { "CurTelComServerNo", "CurTelComServerNoMessage", "CurTelComServerNoReport", "CurTelComServerNoMoney", "CurTelComServerNoAE" })
+                {
+                    Assert.Equal("Real:1", htConfig[szKey]);
+                }
+                Global.Plugins.AvailablePlugins.Find("Trade").Instance.Initialize();
+                Assert.Equal("http://127.0.0.1:18082/tradeweb/", TradeLibrary.GetInstance().CurrentUrl);
+            });
+        }
+
+        [Fact]
+        public void ProxyDialogWritesProxyIniThatBecomesTheProxy()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                SetNetWorkNew fNet = new SetNetWorkNew("Real");
+                fNet.Show();
+                Ui.When<ToolsLibrary.SetProxyServer>(f =>
+                {
+                    f.Controls.OfType<CheckBox>().First().Checked = true;
+                    TextBox[] atbValue = f.Controls.OfType<TextBox>().ToArray();
+                    atbValue[0].Text = "127.0.0.1";
+                    atbValue[1].Text = "18099";
+                    f.AcceptButton.PerformClick();
+                });
+                TestEnv.Get<Button>(fNet, "button1").PerformClick();
+                Assert.Contains("Address=127.0.0.1", File.ReadAllText("Proxy.ini"));
+                WebProxy oProxy = Assert.IsType<WebProxy>(ToolsLibrary.GlobalInfo.g_oWebProxy);
+                Assert.Equal(new Uri("http://127.0.0.1:18099/"), oProxy.Address);
+                ToolsLibrary.GlobalInfo.g_oWebProxy = null;
+            });
+        }
+
+        [Fact]
+        public void AutoLinkChoosesTheFastestAnsweringServer()
+        {
+            TestEnv.Reset();
+            XmlDocument xmlServers = new XmlDocument();
+            xmlServers.LoadXml("<Root><Real><ConfigInfo><AllTelecomServer>" +
+                "<Server Name=\"停机\"><IPAddress>127.0.0.1</IPAddress><Port>18098</Port><SafePort>18099</SafePort></Server>" +
+                "<Server Name=\"二\"><IPAddress>127.0.0.1</IPAddress><Port>18082</Port><SafePort>18083</SafePort></Server>" +
+                "</AllTelecomServer></ConfigInfo></Real></Root>");
+            TradeLibrary.GetInstance().LoadServers(xmlServers, "Real", RunMode.normal, 0);
+            new AutoTestLinks().BeginTest();
+            Assert.Equal(1, ToolsLibrary.GlobalInfo.g_iTradeSelServerIndex);
+            Assert.Equal("http://127.0.0.1:18083/tradeweb/", TradeLibrary.GetInstance().CurrentUrl);
+        }
+    }
+}
