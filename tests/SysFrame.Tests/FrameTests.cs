@@ -113,9 +113,11 @@ namespace SysFrame.Tests
                 Assert.False(oFrame.IsDisposed);
                 Assert.NotEmpty(Global.Plugins.AvailablePlugins);
 
+                File.Delete(HttpTrade.Zenvovel.MEBS.StorageController.StatisticFile);
                 Ui.Answer(DialogResult.OK);
                 miExit.PerformClick();
                 Assert.True(Ui.WaitFor(() => oFrame.IsDisposed, 5000));
+                Assert.True(File.Exists(HttpTrade.Zenvovel.MEBS.StorageController.StatisticFile));
                 Assert.Empty(Global.Plugins.AvailablePlugins);
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.Load("Config/SetNetWork.xml");

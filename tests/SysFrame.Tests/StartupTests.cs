@@ -1,0 +1,200 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using AppUpdate;
+using DIYForm;
+using HttpTrade.Zenvovel.MEBS;
+using Xunit;
+
+namespace SysFrame.Tests
+{
+    /// <summary>
+    /// 启动时的服务：程序更新（J2）、紧急公告（J3）、客户端统计（J12）、协议统计（J13）
+    /// </summary>
+    public class StartupTests
+    {
+        private static readonly string s_szServerList = Path.Combine(TestEnv.Dir, "update", "UpdateList.xml");
+
+        /// <summary>
+        /// 在服务器替身的更新列表与文件就位后运行，结束时恢复本地与服务器的列表、删除更新来的文件
+        /// </summary>
+        private static void WithServerList(string version, bool force, Action body)
+        {
+            string szServer = File.ReadAllText(s_szServerList);
+            string szLocal = File.ReadAllText(Path.Combine(TestEnv.Dir, "UpdateList.xml"));
+            Directory.CreateDirectory(Path.Combine(TestEnv.Dir, "update", "doc"));
+            File.WriteAllText(Path.Combine(TestEnv.Dir, "update", "doc", "Readme.txt"), "新版说明");
+            File.WriteAllText(s_szServerList, "<AutoUpdater><Application><Version>" + version + "</Version><ForceUpdate>" + force + "</ForceUpdate></Application><Files>" +
+                "<File Name=\"Readme.txt\" Path=\"doc\" /><File Name=\"Evil.txt\" Path=\"../..\" /></Files></AutoUpdater>");
+            try
+            {
+                body();
+            }
+            finally
+            {
+                File.WriteAllText(s_szServerList, szServer);
+                File.WriteAllText(Path.Combine(TestEnv.Dir, "UpdateList.xml"), szLocal);
+                if (Directory.Exists(Path.Combine(TestEnv.Dir, "doc")))
+                {
+                    Directory.Delete(Path.Combine(TestEnv.Dir, "doc"), true);
+                }
+            }
+        }
+
+        [Fact]
+        public void ForcedUpdateReplacesTheFilesAndClosesWithoutAsking()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                WithServerList("2.0.9", true, delegate
+                {
+                    Frame oFrame = new Frame(new string[0]);
+                    oFrame.Show();
+                    Assert.True(Ui.WaitFor(() => oFrame.IsDisposed), Ui.Dump());
+                    Assert.Empty(Ui.Messages);
+                    Assert.Equal("新版说明", File.ReadAllText(Path.Combine(TestEnv.Dir, "doc", "Readme.txt")));
+                    Assert.Contains("2.0.9", File.ReadAllText(Path.Combine(TestEnv.Dir, "UpdateList.xml")));
+                    Assert.False(File.Exists(Path.Combine(TestEnv.Dir, "..", "..", "Evil.txt")));
+                });
+            });
+        }
+
+        [Fact]
+        public void OptionalUpdateAsksAndCancelGoesOnToTheLogin()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                WithServerList("2.1", false, delegate
+                {
+                    bool bLogin = false;
+                    Ui.When<LoginForm>(f => { bLogin = true; f.Close(); });
+                    Ui.Answer(DialogResult.Cancel);
+                    Frame oFrame = new Frame(new string[0]);
+                    oFrame.Show();
+                    Assert.True(Ui.WaitFor(() => bLogin), Ui.Dump());
+                    Assert.Equal("检查到新的更新，是否更新程序！", Ui.Messages[0]);
+                    Assert.False(Directory.Exists(Path.Combine(TestEnv.Dir, "doc")));
+                    Ui.Answer(DialogResult.OK);
+                    oFrame.Close();
+                });
+            });
+        }
+
+        [Fact]
+        public void UpdateCheckComparesVersionsAndReportsErrors()
+        {
+            TestEnv.Reset();
+            WithServerList("2.0.1", true, delegate
+            {
+                string szInfo = string.Empty;
+                CheckForUpdate oCheck = new CheckForUpdate("UpdateList.xml", "UpdateListConfig.xml");
+                Assert.Equal(0, oCheck.StartCheck(ref szInfo));
+                Assert.True(oCheck.m_bIsForceUpdate);
+                oCheck.DeleteTempFile();
+            });
+            WithServerList("1.9.9", false, delegate
+            {
+                string szInfo = string.Empty;
+                Assert.Equal(0, new CheckForUpdate("UpdateList.xml", "UpdateListConfig.xml").StartCheck(ref szInfo));
+            });
+            string szConfig = Path.Combine(Path.GetTempPath(), "UpdateListConfig-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(szConfig, "<UpdateConfig><Url>http://127.0.0.1:18097/update</Url></UpdateConfig>");
+            string szError = string.Empty;
+            Assert.Equal(-1, new CheckForUpdate("UpdateList.xml", szConfig).StartCheck(ref szError));
+            Assert.Equal("无法连接更新服务器，请稍后再试！", szError);
+            File.Delete(szConfig);
+        }
+
+        private static void SetProclamation(string text)
+        {
+            using (WebClient oClient = new WebClient())
+            {
+                oClient.DownloadString("http://127.0.0.1:18080/admin/proclamation?text=" + Uri.EscapeDataString(text));
+            }
+        }
+
+        [Fact]
+        public void ProclamationShowsOnlyNewNonEmptyText()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                string szText = "测试公告" + Guid.NewGuid().ToString("N");
+                SetProclamation(szText);
+                foreach (Form f in Application.OpenForms)
+                {
+                    f.Close();
+                }
+                new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", false).Instance();
+                Ui.Pump(500);
+                Assert.Null(Ui.Find<EmergencyProclamationForm>());
+
+                new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", true).Instance();
+                Assert.True(Ui.WaitFor(() => Ui.Find<EmergencyProclamationForm>() != null && Ui.Find<EmergencyProclamationForm>().Visible));
+                EmergencyProclamationForm fShown = Ui.Find<EmergencyProclamationForm>();
+                Assert.Equal(szText, fShown.Controls[0].Text);
+                Assert.True(EmergencyProclamationForm.s_bShowEmergencyProclamation);
+                fShown.Close();
+                Assert.False(EmergencyProclamationForm.s_bShowEmergencyProclamation);
+
+                new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", true).Instance();
+                SetProclamation("");
+                new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", true).Instance();
+                Ui.Pump(500);
+                Assert.Null(Ui.Find<EmergencyProclamationForm>());
+
+                SetProclamation(szText + "变更");
+                new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", true).Instance();
+                Assert.True(Ui.WaitFor(() => Ui.Find<EmergencyProclamationForm>() != null && Ui.Find<EmergencyProclamationForm>().Visible));
+                Ui.Find<EmergencyProclamationForm>().Close();
+            });
+        }
+
+        [Fact]
+        public void ClientReportsAreSentToTheStatisticServer()
+        {
+            TestEnv.Reset();
+            Global.Plugins.SysLogonInfo.DateTimeTicks = DateTime.Now.Ticks.ToString();
+            ToolsLibrary.GlobalInfo.g_oSelServiceEnvrionment.Trade_FullUrl = "http://127.0.0.1:18081/tradeweb/";
+            string szTicks = Global.Plugins.SysLogonInfo.DateTimeTicks;
+            ClientUpdate oReport = new ClientUpdate("http://127.0.0.1:18080/clientupdate", true, "100000000000001", "2.0.1", "实盘环境", "3.0", "0");
+            oReport.Instance("logon");
+            oReport.Instance2();
+            oReport.InstanceAutoLink();
+            new ClientUpdate("http://127.0.0.1:18080/clientupdate", true, "100000000000001", "2.0.1", "实盘环境", "3.0", "0").Instance("logout");
+            new ClientUpdate("http://127.0.0.1:18080/clientupdate", false, "100000000000009", "2.0.1", "实盘环境", "3.0", "0").Instance("logon");
+            Func<string, bool> fnSent = s => TestEnv.ServerOutput.ToString().Contains(s);
+            Assert.True(Ui.WaitFor(() => fnSent("function=\"updateVersion\"") && fnSent("function=\"logout\"") && fnSent("function=\"set_chooselink\"") && fnSent("ClientEnvironBL")));
+            Assert.True(fnSent("time_id=\"" + szTicks + "\" user_id=\"100000000000001\" clientversion=\"2.0.1\" environment=\"实盘环境\" serverversion=\"3.0\" identity=\"0\""));
+            Assert.True(fnSent("address=\"http://127.0.0.1:18081/tradeweb/\""));
+            Assert.False(fnSent("100000000000009"));
+        }
+
+        [Fact]
+        public void ProtocolStatisticCountsRequestsOnlyWhenEnabled()
+        {
+            TestEnv.Reset();
+            File.Delete(StorageController.StatisticFile);
+            HTTPCommunicate.IsTradeProtocolStatisticContainer = false;
+            new BizComm.SerialCommunication().GetVersion("http://127.0.0.1:18081/tradeweb/");
+            HTTPCommunicate.IsTradeProtocolStatisticContainer = true;
+            new BizComm.SerialCommunication().GetVersion("http://127.0.0.1:18081/tradeweb/");
+            new BizComm.SerialCommunication().GetVersion("http://127.0.0.1:18081/tradeweb/");
+            StorageController.SaveFile();
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.Load(StorageController.StatisticFile);
+            int iBefore = int.Parse(((XmlElement)xmlDoc.SelectSingleNode("TradeProtocolStatistic/Function[@name='get_version']")).GetAttribute("count"));
+            new BizComm.SerialCommunication().GetVersion("http://127.0.0.1:18081/tradeweb/");
+            HTTPCommunicate.IsTradeProtocolStatisticContainer = false;
+            new BizComm.SerialCommunication().GetVersion("http://127.0.0.1:18081/tradeweb/");
+            StorageController.SaveFile();
+            xmlDoc.Load(StorageController.StatisticFile);
+            Assert.Equal(iBefore + 1, int.Parse(((XmlElement)xmlDoc.SelectSingleNode("TradeProtocolStatistic/Function[@name='get_version']")).GetAttribute("count")));
+        }
+    }
+}
