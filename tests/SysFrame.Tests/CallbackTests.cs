@@ -1,0 +1,122 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SysFrame.Tests
+{
+    /// <summary>
+    /// 插件回调主窗体（J10）与电话交易（J11）
+    /// </summary>
+    public class CallbackTests
+    {
+        private static void Event(string user, string type)
+        {
+            Assert.Equal("ok", TestEnv.Server.QueueEvent(user, type));
+        }
+
+        [Fact]
+        public void ServerEventsLockFlashShowMessagesDetachTheFormAndLogOut()
+        {
+            Ui.Run(delegate
+            {
+                Frame oFrame = LoginTests.StartAndLogin("100000000000001", "111111");
+                TreeView tvTree = TestEnv.Get<TreeView>(oFrame, "treeView");
+                Event("100000000000001", "lock");
+                Assert.True(Ui.WaitFor(() => !tvTree.Enabled));
+                Assert.Equal("timebargin", tvTree.SelectedNode.Name);
+                Event("100000000000001", "unlock");
+                Assert.True(Ui.WaitFor(() => tvTree.Enabled));
+
+                Event("100000000000001", "message");
+                TreeNode tnMessage = tvTree.Nodes["message"];
+                Assert.True(Ui.WaitFor(() => tnMessage.Text == "消息(有新消息)"));
+                Assert.Equal("有新公告消息", TestEnv.Get<NotifyIcon>(oFrame, "notifyIconSysFrame").Text);
+                LoginTests.ClickNode(oFrame, "message");
+                Assert.Equal("消息", tnMessage.Text);
+                Assert.Equal(oFrame.Text, TestEnv.Get<NotifyIcon>(oFrame, "notifyIconSysFrame").Text);
+                LoginTests.ClickNode(oFrame, "timebargin");
+                Assert.True(Ui.WaitFor(() => tvTree.Enabled && LoginTests.MainForm(oFrame) != null));
+
+                Event("100000000000001", "sysmessage");
+                SplitContainer scForm = TestEnv.Get<SplitContainer>(oFrame, "splitContainerForm");
+                Assert.True(Ui.WaitFor(() => tvTree.SelectedNode.Name == "message" && tvTree.Enabled && scForm.Panel1.Controls.OfType<Form>().Any(f => f.Text == "消息")), Ui.Dump());
+
+                // 交易下单窗体在 Panel2 中时锁定交易界面：Panel2 只剩 10 像素的标签，点标签恢复
+                Form fOrder = new Form();
+                fOrder.Text = "下单";
+                fOrder.TopLevel = false;
+                scForm.Panel2Collapsed = false;
+                scForm.Panel2.Controls.Add(fOrder);
+                int iDistance = scForm.SplitterDistance;
+                Event("100000000000001", "lockform");
+                Assert.True(Ui.WaitFor(() => scForm.IsSplitterFixed));
+                Assert.Equal(scForm.Height - 10, scForm.SplitterDistance);
+                Assert.Empty(scForm.Panel2.Controls);
+                scForm.Panel2.Refresh();
+                Ui.Pump(200);
+                TestEnv.Call(oFrame, "splitContainerForm_Panel2_MouseClick", scForm.Panel2, new MouseEventArgs(MouseButtons.Left, 1, scForm.Panel2.Width / 2, 5, 0));
+                Assert.False(scForm.IsSplitterFixed);
+                Assert.Equal(iDistance, scForm.SplitterDistance);
+                Assert.Same(fOrder, scForm.Panel2.Controls[0]);
+
+                Event("100000000000001", "logout");
+                Assert.True(Ui.WaitFor(() => !oFrame.m_bIsLogin && LoginTests.NodeNames(oFrame).Length == 2));
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+
+        [Fact]
+        public void TradingDayChangeNoticesAndLogsOutAndReLogonOpensTheLogin()
+        {
+            Ui.Run(delegate
+            {
+                Frame oFrame = LoginTests.StartAndLogin("100000000000001", "111111");
+                Event("100000000000001", "daychange");
+                Assert.True(Ui.WaitFor(() => !oFrame.m_bIsLogin && LoginTests.NodeNames(oFrame).Length == 2));
+                Assert.Contains("交易日变更需重新登录，点击确定后注销！", Ui.Messages);
+
+                bool bLogin = false;
+                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000001", "111111", "1234"));
+                LoginTests.ClickNode(oFrame, "timebargin");
+                Assert.True(Ui.WaitFor(() => oFrame.m_bIsLogin && LoginTests.MainForm(oFrame) != null && !TestEnv.Get<bool>(oFrame, "Logon")), Ui.Dump());
+                Ui.When<LoginForm>(f => { bLogin = true; f.Close(); });
+                Event("100000000000001", "relogon");
+                Assert.True(Ui.WaitFor(() => bLogin), Ui.Dump());
+                Assert.False(oFrame.m_bIsLogin);
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+
+        [Fact]
+        public void MemberTradesForACustomerAndLeavingAsksToLogTheCustomerOff()
+        {
+            Ui.Run(delegate
+            {
+                Frame oFrame = LoginTests.StartAndLogin("100000000000002", "222222");
+                Assert.Contains("AgencyTrade", LoginTests.NodeNames(oFrame));
+                TreeView tvTree = TestEnv.Get<TreeView>(oFrame, "treeView");
+                SplitContainer scForm = TestEnv.Get<SplitContainer>(oFrame, "splitContainerForm");
+                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000001", "111111", ""));
+                LoginTests.ClickNode(oFrame, "AgencyTrade");
+                Assert.True(Ui.WaitFor(() => oFrame.m_bIsAgencyLogin && tvTree.Enabled && scForm.Panel1.Controls.OfType<Form>().Any(f => f.Text == "电话交易" && f.Controls["lbTitle"].Text.Contains("张三"))), Ui.Dump());
+
+                Ui.Answer(DialogResult.Cancel);
+                tvTree.SelectedNode = tvTree.Nodes["message"];
+                Assert.Equal("您确定要离开电话交易并注销当前客户吗？", Ui.Messages.Last());
+                Assert.Equal("AgencyTrade", tvTree.SelectedNode.Name);
+                Assert.True(oFrame.m_bIsAgencyLogin);
+
+                Ui.Answer(DialogResult.OK);
+                tvTree.SelectedNode = tvTree.Nodes["message"];
+                Assert.True(Ui.WaitFor(() => !oFrame.m_bIsAgencyLogin && tvTree.Enabled), Ui.Dump());
+                Assert.True(oFrame.m_bIsLogin);
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+    }
+}
