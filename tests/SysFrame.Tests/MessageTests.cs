@@ -50,17 +50,17 @@ namespace SysFrame.Tests
                 Button btSms = TestEnv.Get<Button>(fReset, "bnSmsCheck");
                 Button btDone = TestEnv.Get<Button>(fReset, "buDone");
                 btSms.PerformClick();
-                TestEnv.Get<TextBox>(fReset, "Username").Text = "100000000000002";
+                TestEnv.Get<TextBox>(fReset, "Username").Text = "100000000000005";
                 btSms.PerformClick();
                 Assert.Equal(new[] { "交易账户应为15位！", "请输入身份证号码！" }, Ui.Messages.ToArray());
 
-                TestEnv.Get<TextBox>(fReset, "IDCard").Text = "110101198502021234";
+                TestEnv.Get<TextBox>(fReset, "IDCard").Text = "110101198805051234";
                 btSms.PerformClick();
                 Assert.True(Ui.WaitFor(() => btDone.Enabled), Ui.Dump());
                 Assert.False(btSms.Enabled);
-                TestEnv.Get<TextBox>(fReset, "NewPassword").Text = "222333";
-                TestEnv.Get<TextBox>(fReset, "RePassword").Text = "222333";
-                string szCode = SmsCode("100000000000002", "3");
+                TestEnv.Get<TextBox>(fReset, "NewPassword").Text = "555666";
+                TestEnv.Get<TextBox>(fReset, "RePassword").Text = "555666";
+                string szCode = SmsCode("100000000000005", "3");
                 TestEnv.Get<TextBox>(fReset, "SmsCheck").Text = szCode == "000000" ? "111111" : "000000";
                 btDone.PerformClick();
                 Assert.True(Ui.WaitFor(() => Ui.Messages.Count == 3), Ui.Dump());
@@ -70,8 +70,8 @@ namespace SysFrame.Tests
                 btDone.PerformClick();
                 Assert.True(Ui.WaitFor(() => fReset.IsDisposed), Ui.Dump());
                 Assert.Equal("登录密码修改成功", Ui.Messages[3]);
-                Assert.True(CanLogon("100000000000002", "222333"));
-                Assert.False(CanLogon("100000000000002", "222222"));
+                Assert.True(CanLogon("100000000000005", "555666"));
+                Assert.False(CanLogon("100000000000005", "555555"));
             });
         }
 

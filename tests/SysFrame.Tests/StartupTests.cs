@@ -23,8 +23,10 @@ namespace SysFrame.Tests
         /// </summary>
         private static void WithServerList(string version, bool force, Action body)
         {
-            string szServer = File.ReadAllText(s_szServerList);
-            string szLocal = File.ReadAllText(Path.Combine(TestEnv.Dir, "UpdateList.xml"));
+            // 本地与服务器的列表都从发布时的 2.0.1 开始
+            string szServer = "<AutoUpdater><Application><Version>2.0.1</Version><ForceUpdate>False</ForceUpdate></Application><Files /></AutoUpdater>";
+            string szLocal = "<AutoUpdater><Application><Version>2.0.1</Version></Application></AutoUpdater>";
+            File.WriteAllText(Path.Combine(TestEnv.Dir, "UpdateList.xml"), szLocal);
             Directory.CreateDirectory(Path.Combine(TestEnv.Dir, "update", "doc"));
             File.WriteAllText(Path.Combine(TestEnv.Dir, "update", "doc", "Readme.txt"), "新版说明");
             File.WriteAllText(s_szServerList, "<AutoUpdater><Application><Version>" + version + "</Version><ForceUpdate>" + force + "</ForceUpdate></Application><Files>" +
@@ -126,16 +128,14 @@ namespace SysFrame.Tests
                 TestEnv.Reset();
                 string szText = "测试公告" + Guid.NewGuid().ToString("N");
                 SetProclamation(szText);
-                foreach (Form f in Application.OpenForms)
-                {
-                    f.Close();
-                }
+                // 之前的测试只释放了主窗体，其公告窗可能未经关闭就被释放
+                typeof(EmergencyProclamationForm).GetProperty("s_bShowEmergencyProclamation").SetValue(null, false);
                 new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", false).Instance();
                 Ui.Pump(500);
                 Assert.Null(Ui.Find<EmergencyProclamationForm>());
 
                 new EmergencyProclamationForm("http://127.0.0.1:18080/proclamation", true).Instance();
-                Assert.True(Ui.WaitFor(() => Ui.Find<EmergencyProclamationForm>() != null && Ui.Find<EmergencyProclamationForm>().Visible));
+                Assert.True(Ui.WaitFor(() => Ui.Find<EmergencyProclamationForm>() != null && Ui.Find<EmergencyProclamationForm>().Visible), Ui.Dump() + EmergencyProclamationForm.s_bShowEmergencyProclamation);
                 EmergencyProclamationForm fShown = Ui.Find<EmergencyProclamationForm>();
                 Assert.Equal(szText, fShown.Controls[0].Text);
                 Assert.True(EmergencyProclamationForm.s_bShowEmergencyProclamation);

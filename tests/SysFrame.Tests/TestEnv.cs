@@ -143,13 +143,22 @@ namespace SysFrame.Tests
                 oError = s_exHandler ?? oError;
                 foreach (Form f in OpenForms())
                 {
+                    // 紧急公告关闭时记下已不再显示
+                    if (f is DIYForm.EmergencyProclamationForm)
+                    {
+                        f.Close();
+                    }
                     f.Dispose();
                 }
                 oTimer.Dispose();
             });
             th.SetApartmentState(ApartmentState.STA);
+            th.IsBackground = true;
             th.Start();
-            th.Join();
+            if (!th.Join(120000))
+            {
+                throw new TimeoutException("界面线程两分钟内没有结束：" + Dump());
+            }
             if (oError != null)
             {
                 throw new Exception(oError.Message, oError);
@@ -202,7 +211,9 @@ namespace SysFrame.Tests
                         }
                         catch (Exception ex)
                         {
+                            // 失败时关掉窗体，免得模态框一直等下去
                             s_exHandler = s_exHandler ?? ex;
+                            f.Close();
                         }
                     }));
                 }
