@@ -283,6 +283,7 @@ namespace TradeServer
                         return Success(Attributes("user_id", szUser), string.Empty);
                     case "logout":
                         m_dicSession.Remove(p["session_id"]);
+                        m_dicEvent.Remove(p["session_id"]);
                         return Success(string.Empty, string.Empty);
                     case "change_password":
                         if (xeAccount.GetAttribute("Password") != p["old_password"])
@@ -304,7 +305,7 @@ namespace TradeServer
                     case "get_bank":
                         return Success(Attributes("交易账号", szUser), Rows(xeAccount, "Bank"));
                     case "poll_events":
-                        return PollEvents(szUser);
+                        return PollEvents(p["session_id"]);
                     case "biz_45003":
                         return Bind(p, xeAccount);
                     case "biz_45007":
@@ -526,21 +527,28 @@ namespace TradeServer
                 {
                     return "交易员未登录：" + userId;
                 }
-                Queue<string> oQueue;
-                if (!m_dicEvent.TryGetValue(userId, out oQueue))
+                // 该交易员的每个会话各收到一份
+                foreach (KeyValuePair<string, string> kvp in m_dicSession)
                 {
-                    m_dicEvent[userId] = oQueue = new Queue<string>();
+                    if (kvp.Value == userId)
+                    {
+                        Queue<string> oQueue;
+                        if (!m_dicEvent.TryGetValue(kvp.Key, out oQueue))
+                        {
+                            m_dicEvent[kvp.Key] = oQueue = new Queue<string>();
+                        }
+                        oQueue.Enqueue(type);
+                    }
                 }
-                oQueue.Enqueue(type);
                 return "ok";
             }
         }
 
-        private string PollEvents(string userId)
+        private string PollEvents(string sessionId)
         {
             StringBuilder sbEvents = new StringBuilder();
             Queue<string> oQueue;
-            if (m_dicEvent.TryGetValue(userId, out oQueue))
+            if (m_dicEvent.TryGetValue(sessionId, out oQueue))
             {
                 while (oQueue.Count > 0)
                 {
