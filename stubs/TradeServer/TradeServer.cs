@@ -107,9 +107,9 @@ namespace TradeServer
             {
                 string szPath = context.Request.Url.AbsolutePath.TrimEnd('/');
                 NameValueCollection oQuery = HttpUtility.ParseQueryString(context.Request.Url.Query, Encoding.UTF8);
-                if (szPath.StartsWith("/update/") || szPath == "/AutoUpdateList.xml" || szPath.StartsWith("/autoupdate/"))
+                if (szPath.StartsWith("/update/"))
                 {
-                    string szFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", szPath.Substring(1).Replace("update/", string.Empty)));
+                    string szFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update", Uri.UnescapeDataString(szPath.Substring("/update/".Length)));
                     abyAnswer = File.ReadAllBytes(szFile);
                     szContentType = "application/octet-stream";
                 }
