@@ -63,15 +63,7 @@ namespace ToolsLibrary
             {
                 return null;
             }
-            Dictionary<string, string> dicValue = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            foreach (string szLine in File.ReadAllLines(ProxyFile))
-            {
-                int iPos = szLine.IndexOf('=');
-                if (iPos > 0)
-                {
-                    dicValue[szLine.Substring(0, iPos).Trim()] = szLine.Substring(iPos + 1).Trim();
-                }
-            }
+            Dictionary<string, string> dicValue = ReadProxyFile();
             string szValue;
             if (!dicValue.TryGetValue("Enable", out szValue) || !Tools.StrToBool(szValue) || !dicValue.ContainsKey("Address"))
             {
@@ -83,6 +75,23 @@ namespace ToolsLibrary
                 oProxy.Credentials = new NetworkCredential(szValue, dicValue.ContainsKey("Password") ? dicValue["Password"] : string.Empty);
             }
             return oProxy;
+        }
+
+        /// <summary>
+        /// Proxy.ini 的“键=值”行，键不区分大小写
+        /// </summary>
+        internal static Dictionary<string, string> ReadProxyFile()
+        {
+            Dictionary<string, string> dicValue = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string szLine in File.ReadAllLines(ProxyFile))
+            {
+                int iPos = szLine.IndexOf('=');
+                if (iPos > 0)
+                {
+                    dicValue[szLine.Substring(0, iPos).Trim()] = szLine.Substring(iPos + 1).Trim();
+                }
+            }
+            return dicValue;
         }
 
         /// <summary>

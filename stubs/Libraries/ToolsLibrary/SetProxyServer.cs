@@ -59,23 +59,17 @@ namespace ToolsLibrary
             {
                 return;
             }
-            foreach (string szLine in File.ReadAllLines(GlobalInfo.ProxyFile))
+            System.Collections.Generic.Dictionary<string, string> dicValue = GlobalInfo.ReadProxyFile();
+            string szValue;
+            if (dicValue.TryGetValue("Enable", out szValue))
             {
-                int iPos = szLine.IndexOf('=');
-                if (iPos <= 0)
+                m_cbEnable.Checked = Tools.StrToBool(szValue);
+            }
+            for (int i = 0; i < s_aszKey.Length; i++)
+            {
+                if (dicValue.TryGetValue(s_aszKey[i], out szValue))
                 {
-                    continue;
-                }
-                string szKey = szLine.Substring(0, iPos).Trim();
-                string szValue = szLine.Substring(iPos + 1).Trim();
-                if (szKey.Equals("Enable", StringComparison.OrdinalIgnoreCase))
-                {
-                    m_cbEnable.Checked = Tools.StrToBool(szValue);
-                }
-                int iIndex = Array.FindIndex(s_aszKey, k => k.Equals(szKey, StringComparison.OrdinalIgnoreCase));
-                if (iIndex >= 0)
-                {
-                    m_atbValue[iIndex].Text = szValue;
+                    m_atbValue[i].Text = szValue;
                 }
             }
         }
