@@ -88,6 +88,38 @@ namespace SysFrame.Tests
         }
 
         [Fact]
+        public void TestSpeedFormPingsTheServersAndSavesTheChosenOne()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset();
+                TestSpeedForm fSpeed = new TestSpeedForm();
+                fSpeed.Link = 1;
+                fSpeed.Show();
+                DataGridView dgServers = TestEnv.Get<DataGridView>(fSpeed, "TestSpeedGridView");
+                Assert.True(Ui.WaitFor(() => !TestEnv.Get<Control>(fSpeed, "loadingCircle1").Visible), Ui.Dump());
+                Assert.Equal(new[] { "服务器一", "服务器二", "服务器三", "服务器四" }, Enumerable.Range(0, 4).Select(i => (string)Cell(dgServers, i, "ServerName")).ToArray());
+                Assert.Equal(new[] { "", "127.0.0.1", "127.0.0.1", "127.0.0.1" }, Enumerable.Range(0, 4).Select(i => (string)Cell(dgServers, i, "IPAddress")).ToArray());
+                Assert.Equal(new[] { "", "成功", "成功", "成功" }, Enumerable.Range(0, 4).Select(i => (string)Cell(dgServers, i, "TestSt")).ToArray());
+                Assert.EndsWith("ms", (string)Cell(dgServers, 1, "NetSpeed"));
+                Assert.Equal("快", Cell(dgServers, 1, "SpeedInfo"));
+                Assert.Equal(true, Cell(dgServers, 1, "select"));
+
+                // 不应答的服务器
+                TestEnv.Call(fSpeed, "InvokeTestSpeed", new returnParameter { ID = 2, IsSuccess = false });
+                Assert.Equal("无响应", Cell(dgServers, 2, "NetSpeed"));
+                Assert.Equal("失败", Cell(dgServers, 2, "TestSt"));
+
+                TestEnv.Call(fSpeed, "TestSpeedGridView_CellClick", dgServers, new DataGridViewCellEventArgs(1, 3));
+                Assert.Equal(new object[] { false, false, false, true }, Enumerable.Range(0, 4).Select(i => Cell(dgServers, i, "select")).ToArray());
+                TestEnv.Get<Button>(fSpeed, "btOK").PerformClick();
+                Hashtable htConfig = Global.Plugins.ConfigurationInfo.getSection("Systems");
+                Assert.Equal("0", htConfig["CurServer"]);
+                Assert.Equal("2", htConfig["CurTelComServerNo"]);
+            });
+        }
+
+        [Fact]
         public void AutoLinkChoosesTheFastestAnsweringServer()
         {
             TestEnv.Reset();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -110,6 +111,46 @@ namespace SysFrame.Tests
             Assert.Equal(-1, new CheckForUpdate("UpdateList.xml", szConfig).StartCheck(ref szError));
             Assert.Equal("无法连接更新服务器，请稍后再试！", szError);
             File.Delete(szConfig);
+        }
+
+        [Fact]
+        public void AutoUpdateFetchesNewerFilesOnlyInsideTheProgramFolder()
+        {
+            TestEnv.Reset();
+            string szServer = Path.Combine(TestEnv.Dir, "update", "AutoUpdateList.xml");
+            string szShipped = File.ReadAllText(szServer);
+            File.WriteAllText("AutoUpdateList.xml", "<AutoUpdate><Url>http://127.0.0.1:18080/update</Url><Files><File Name=\"Readme.txt\" Ver=\"1.0\" Path=\"Config\" /></Files></AutoUpdate>");
+            File.WriteAllText(szServer, szShipped.Replace("</Files>", "<File Name=\"Evil.txt\" Ver=\"1.0\" Path=\"../..\" /></Files>"));
+            // 与程序一样以带分隔符结尾的程序目录运行（测试宿主的 BaseDirectory 不带）
+            AppDomainSetup oSetup = new AppDomainSetup { ApplicationBase = TestEnv.Dir.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar };
+            AppDomain oDomain = AppDomain.CreateDomain("AutoUpdate", null, oSetup);
+            try
+            {
+                oDomain.DoCallBack(() => new AutoUpdate().StartCheck());
+                Assert.Equal(File.ReadAllText(Path.Combine("update", "Config", "Readme.txt")), File.ReadAllText(Path.Combine("Config", "Readme.txt")));
+                Assert.Contains("Evil.txt", File.ReadAllText("AutoUpdateList.xml"));
+                Assert.False(File.Exists(Path.Combine(TestEnv.Dir, "..", "..", "Evil.txt")));
+            }
+            finally
+            {
+                AppDomain.Unload(oDomain);
+                File.WriteAllText(szServer, szShipped);
+                File.Delete("AutoUpdateList.xml");
+                File.Delete(Path.Combine("Config", "Readme.txt"));
+            }
+        }
+
+        [Fact]
+        public void IsUnderFolderAcceptsOnlyPathsBelowTheFolder()
+        {
+            Func<string, string, bool> fnUnder = (folder, candidate) => (bool)typeof(AutoUpdate).GetMethod("IsUnderFolder", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { folder, candidate });
+            string szDir = Path.Combine(Path.GetTempPath(), "app");
+            Assert.True(fnUnder(szDir, Path.Combine(szDir, "doc", "a.txt")));
+            Assert.True(fnUnder(szDir + Path.DirectorySeparatorChar, Path.Combine(szDir, "a.txt")));
+            Assert.False(fnUnder(szDir, Path.Combine(szDir, "..", "a.txt")));
+            Assert.False(fnUnder(szDir, szDir + "2" + Path.DirectorySeparatorChar + "a.txt"));
+            Assert.False(fnUnder(szDir, szDir));
+            Assert.False(fnUnder(szDir, "a\0b"));
         }
 
         private static void SetProclamation(string text)
