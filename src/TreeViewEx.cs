@@ -69,6 +69,11 @@ namespace SysFrame
         /// </summary>
         protected override void OnDrawNode(DrawTreeNodeEventArgs e)
         {
+            // Mono fills the node's bounds with white before raising OnDrawNode; repaint them
+            // with the tree's back color so the default-drawn text stays readable.
+            using (SolidBrush back = new SolidBrush(this.BackColor))
+                e.Graphics.FillRectangle(back, e.Node.Bounds);
+
             if (this.Enabled == true)
             {
                 e.DrawDefault = true;

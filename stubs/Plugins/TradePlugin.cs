@@ -94,10 +94,14 @@ namespace StubPlugins
         }
 
         /// <summary>
-        /// 交易主界面，数据在登记进度回调后载入
+        /// 交易主界面，数据在登记进度回调后载入；已载入时宿主再次取界面，返回同一界面
         /// </summary>
         public override Form GetForm(bool isLogin, ref string info)
         {
+            if (IsLoad && m_oForm != null)
+            {
+                return m_oForm;
+            }
             CloseForm();
             IsLoad = false;
             m_oForm = CreateForm("TMainForm");
@@ -244,6 +248,7 @@ namespace StubPlugins
             }
             m_szCustomerId = Host.SysLogonInfo.TraderID;
             m_szCustomerSession = xeBody.GetAttribute("session_id");
+            Host.SysLogonInfo.ChgPWD = xeBody.GetAttribute("chg_pwd");
             return true;
         }
 

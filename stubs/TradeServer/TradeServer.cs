@@ -286,6 +286,15 @@ namespace TradeServer
                         m_dicEvent.Remove(p["session_id"]);
                         return Success(string.Empty, string.Empty);
                     case "change_password":
+                        // 会员以自己的会话为电话交易的客户修改密码
+                        if (p["user_id"] != szUser && xeAccount.GetAttribute("Identity") == "1")
+                        {
+                            xeAccount = Account(p["user_id"]);
+                        }
+                        if (xeAccount == null)
+                        {
+                            return Failure("交易代码不存在！");
+                        }
                         if (xeAccount.GetAttribute("Password") != p["old_password"])
                         {
                             return Failure("原密码输入有误！");
@@ -414,7 +423,7 @@ namespace TradeServer
             }
             string szSession = Guid.NewGuid().ToString("N");
             m_dicSession[szSession] = p["user_id"];
-            return Success(Attributes("session_id", szSession), string.Empty);
+            return Success(Attributes("session_id", szSession, "chg_pwd", xeAccount.GetAttribute("ChgPwd")), string.Empty);
         }
 
         /// <summary>

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
+using HttpTrade.Zenvovel.MEBS.Lib;
+using PluginInterface;
 using Xunit;
 
 namespace SysFrame.Tests
@@ -114,6 +118,42 @@ namespace SysFrame.Tests
                 tvTree.SelectedNode = tvTree.Nodes["message"];
                 Assert.True(Ui.WaitFor(() => !oFrame.m_bIsAgencyLogin && tvTree.Enabled), Ui.Dump());
                 Assert.True(oFrame.m_bIsLogin);
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+
+        [Fact]
+        public void CustomerWithAnInitialPasswordMustChangeItsOwnPasswordOrIsLoggedOff()
+        {
+            Ui.Run(delegate
+            {
+                Frame oFrame = LoginTests.StartAndLogin("100000000000002", "222222");
+                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000004", "444444", ""));
+                Ui.When<ChangePW>(f => TestEnv.Get<Button>(f, "m_btCancel").PerformClick());
+                LoginTests.ClickNode(oFrame, "AgencyTrade");
+                Assert.True(Ui.WaitFor(() => Ui.Messages.Contains("对不起您没有修改密码，系统注销")), Ui.Dump());
+                Assert.Contains("您还未修改原始密码，为了您的交易安全，请及时修改！", Ui.Messages);
+                Assert.False(oFrame.m_bIsAgencyLogin);
+
+                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000004", "444444", ""));
+                Ui.When<ChangePW>(f =>
+                {
+                    TestEnv.Get<TextBox>(f, "m_tbOld").Text = "444444";
+                    TestEnv.Get<TextBox>(f, "m_tbNew").Text = "444999";
+                    TestEnv.Get<TextBox>(f, "m_tbConfirm").Text = "444999";
+                    TestEnv.Get<Button>(f, "m_btOk").PerformClick();
+                });
+                LoginTests.ClickNode(oFrame, "AgencyTrade");
+                Assert.True(Ui.WaitFor(() => oFrame.m_bIsAgencyLogin), Ui.Dump());
+                Assert.Contains("密码修改成功！", Ui.Messages);
+                string szError;
+                XmlElement xeCustomer = TestEnv.Get<XmlDocument>(TestEnv.Server, "m_xmlData").SelectSingleNode("//Account[@Id='100000000000004']") as XmlElement;
+                Assert.Equal("444999", xeCustomer.GetAttribute("Password"));
+                Assert.NotNull(TradeLibrary.GetInstance().Request("logon", new Dictionary<string, string> { { "user_id", "100000000000002" }, { "password", "222222" } }, out szError));
+                // 其他测试仍以原始密码登录
+                xeCustomer.SetAttribute("Password", "444444");
+                xeCustomer.SetAttribute("ChgPwd", "1");
                 Ui.Answer(DialogResult.OK);
                 oFrame.Close();
             });

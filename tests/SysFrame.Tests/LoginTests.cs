@@ -76,6 +76,24 @@ namespace SysFrame.Tests
         }
 
         [Fact]
+        public void TradeNodeShowsTheTradersDataAgainAfterAnotherNode()
+        {
+            Ui.Run(delegate
+            {
+                Frame oFrame = StartAndLogin("100000000000001", "111111");
+                TreeView tvTree = TestEnv.Get<TreeView>(oFrame, "treeView");
+                ClickNode(oFrame, "settle");
+                Assert.True(Ui.WaitFor(() => MainForm(oFrame) == null && tvTree.Enabled), Ui.Dump());
+                ClickNode(oFrame, "timebargin");
+                Assert.True(Ui.WaitFor(() => MainForm(oFrame) != null && tvTree.Enabled), Ui.Dump());
+                Assert.Contains("张三", MainForm(oFrame).Controls["lbTitle"].Text);
+                Assert.Equal(2, ((DataGridView)MainForm(oFrame).Controls["dgData"]).Rows.Count);
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+
+        [Fact]
         public void ChangePasswordNodeChangesItOnTheServer()
         {
             Ui.Run(delegate
