@@ -89,7 +89,7 @@ namespace SysFrame.Tests
                 Assert.True(Ui.WaitFor(() => lbStatus.Text == "已绑定"), Ui.Dump());
                 Assert.Equal("13800000001", tbPhone.Text);
                 TestEnv.Get<Button>(fTel, "bnSmsCheck").PerformClick();
-                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "1") != null), Ui.Dump());
+                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "1") != null && TestEnv.Get<Button>(fTel, "bnDone").Enabled), Ui.Dump());
                 TestEnv.Get<TextBox>(fTel, "textCheckNum").Text = SmsCode("100000000000001", "1");
                 Ui.Answer(DialogResult.Yes);
                 TestEnv.Get<Button>(fTel, "bnDone").PerformClick();
@@ -107,7 +107,7 @@ namespace SysFrame.Tests
                 Assert.Equal("请输入手机号码！", Ui.Messages[Ui.Messages.Count - 1]);
                 tbPhone.Text = "13900000001";
                 TestEnv.Get<Button>(fTel, "bnSmsCheck").PerformClick();
-                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "2") != null), Ui.Dump());
+                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "2") != null && TestEnv.Get<Button>(fTel, "bnDone").Enabled), Ui.Dump());
                 TestEnv.Get<TextBox>(fTel, "textCheckNum").Text = SmsCode("100000000000001", "2");
                 Ui.Answer(DialogResult.Yes);
                 TestEnv.Get<Button>(fTel, "bnDone").PerformClick();
@@ -131,7 +131,7 @@ namespace SysFrame.Tests
                 fPhone.Show();
                 Ui.Pump(300);
                 TestEnv.Get<Button>(fPhone, "bnSmsCheck").PerformClick();
-                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "4") != null), Ui.Dump());
+                Assert.True(Ui.WaitFor(() => SmsCode("100000000000001", "4") != null && TestEnv.Get<Button>(fPhone, "bnDone").Enabled), Ui.Dump());
                 TestEnv.Get<TextBox>(fPhone, "textPassWord").Text = "654321";
                 TestEnv.Get<TextBox>(fPhone, "textRePassWord").Text = "654321";
                 TestEnv.Get<TextBox>(fPhone, "textSmsCheck").Text = SmsCode("100000000000001", "4");
