@@ -139,15 +139,19 @@ namespace SysFrame
             int IDNum = 0;
             try
             {
-                if (LinkTime.ContainsKey(0))
+                // 迟到的测试结果在线程池中加入 LinkTime，枚举时同样加锁
+                lock (oLinkTimeLock)
                 {
-                    if (LinkTime[0].TotalMilliseconds <= 50)
-                        return IDNum;
-                }
-                foreach (int iIndex in LinkTime.Keys)
-                {
-                    IDNum = iIndex;
-                    break;
+                    if (LinkTime.ContainsKey(0))
+                    {
+                        if (LinkTime[0].TotalMilliseconds <= 50)
+                            return IDNum;
+                    }
+                    foreach (int iIndex in LinkTime.Keys)
+                    {
+                        IDNum = iIndex;
+                        break;
+                    }
                 }
             }
             catch (Exception ex)

@@ -46,7 +46,14 @@ namespace SysFrame
 
                 CopyFile();
 
-                Directory.Delete(m_szTempUpdatePath, true);
+                try
+                {
+                    Directory.Delete(m_szTempUpdatePath, true);
+                }
+                catch (Exception ex)
+                {
+                    Logger.wirte(MsgType.Error, this.ToString() + "--->StartCheck2() " + ex.Message);
+                }
             }
         }
 

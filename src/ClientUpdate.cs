@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using System.Globalization;
+using System.Security;
 #endregion
 
 namespace SysFrame
@@ -671,30 +672,30 @@ namespace SysFrame
                 strRequest.Append("</security>");
                 strRequest.Append("<service bl=\"net.valtavan.cs.bl.ClientEnvironBL\" function=\"update\"/>");
                 strRequest.Append("<parameters>");
-                strRequest.Append("<parameter time_id =\"" + entityinfo.time_id + " \" ");
-                strRequest.Append("user_id =\"" + entityinfo.user_id + " \" ");
-                strRequest.Append("clientversion =\"" + entityinfo.clientversion + "\" ");
-                strRequest.Append("environment =\"" + entityinfo.environment + "\" ");
-                strRequest.Append("clientcontractversion =\"" + entityinfo.clientcontractversion + "\" ");
-                strRequest.Append("identity =\"" + entityinfo.identity + "\" ");
-                strRequest.Append("macadress=\"" + entityinfo.macadress + "\" ");
-                strRequest.Append("csname=\"" + entityinfo.sname + "\" ");
-                strRequest.Append("ip=\"" + entityinfo.ip + "\" ");
-                strRequest.Append("oscaption=\"" + entityinfo.oscaption + "\" ");
-                strRequest.Append("osversion=\"" + entityinfo.osversion + "\" ");
-                strRequest.Append("osarchitecture=\"" + entityinfo.osarchitecture + "\" ");
-                strRequest.Append("osversionnumber=\"" + entityinfo.osversionnumber + "\" ");
-                strRequest.Append("cpuname=\"" + entityinfo.cpuname + "\" ");
-                strRequest.Append("memorysize=\"" + entityinfo.memorysize + "\" ");
-                strRequest.Append("disksize=\"" + entityinfo.disksize + "\" ");
-                strRequest.Append("cpuavailablerate =\"" + entityinfo.cpuavailablerate + "\" ");
-                strRequest.Append("memoryavailablesize=\"" + entityinfo.memoryavailablesize + "\" ");
-                strRequest.Append("diskavailablesize=\"" + entityinfo.diskavailablesize + "\" ");
-                strRequest.Append("setuppath=\"" + entityinfo.setuppath + "\" ");
-                strRequest.Append("setupdiskremainsize=\"" + entityinfo.setupdiskremainsize + "\" ");
-                strRequest.Append("frameworkversion=\"" + entityinfo.frameworkversion + "\" ");
-                strRequest.Append("frameworkrunstatus=\"" + entityinfo.frameworkrunstatus + "\" ");
-                strRequest.Append("content=\"" + entityinfo.content + "\" />");
+                strRequest.Append("<parameter time_id =\"" + SecurityElement.Escape(entityinfo.time_id) + "\" ");
+                strRequest.Append("user_id =\"" + SecurityElement.Escape(entityinfo.user_id) + "\" ");
+                strRequest.Append("clientversion =\"" + SecurityElement.Escape(entityinfo.clientversion) + "\" ");
+                strRequest.Append("environment =\"" + SecurityElement.Escape(entityinfo.environment) + "\" ");
+                strRequest.Append("clientcontractversion =\"" + SecurityElement.Escape(entityinfo.clientcontractversion) + "\" ");
+                strRequest.Append("identity =\"" + SecurityElement.Escape(entityinfo.identity) + "\" ");
+                strRequest.Append("macadress=\"" + SecurityElement.Escape(entityinfo.macadress) + "\" ");
+                strRequest.Append("csname=\"" + SecurityElement.Escape(entityinfo.sname) + "\" ");
+                strRequest.Append("ip=\"" + SecurityElement.Escape(entityinfo.ip) + "\" ");
+                strRequest.Append("oscaption=\"" + SecurityElement.Escape(entityinfo.oscaption) + "\" ");
+                strRequest.Append("osversion=\"" + SecurityElement.Escape(entityinfo.osversion) + "\" ");
+                strRequest.Append("osarchitecture=\"" + SecurityElement.Escape(entityinfo.osarchitecture) + "\" ");
+                strRequest.Append("osversionnumber=\"" + SecurityElement.Escape(entityinfo.osversionnumber) + "\" ");
+                strRequest.Append("cpuname=\"" + SecurityElement.Escape(entityinfo.cpuname) + "\" ");
+                strRequest.Append("memorysize=\"" + SecurityElement.Escape(entityinfo.memorysize) + "\" ");
+                strRequest.Append("disksize=\"" + SecurityElement.Escape(entityinfo.disksize) + "\" ");
+                strRequest.Append("cpuavailablerate =\"" + SecurityElement.Escape(entityinfo.cpuavailablerate) + "\" ");
+                strRequest.Append("memoryavailablesize=\"" + SecurityElement.Escape(entityinfo.memoryavailablesize) + "\" ");
+                strRequest.Append("diskavailablesize=\"" + SecurityElement.Escape(entityinfo.diskavailablesize) + "\" ");
+                strRequest.Append("setuppath=\"" + SecurityElement.Escape(entityinfo.setuppath) + "\" ");
+                strRequest.Append("setupdiskremainsize=\"" + SecurityElement.Escape(entityinfo.setupdiskremainsize) + "\" ");
+                strRequest.Append("frameworkversion=\"" + SecurityElement.Escape(entityinfo.frameworkversion) + "\" ");
+                strRequest.Append("frameworkrunstatus=\"" + SecurityElement.Escape(entityinfo.frameworkrunstatus) + "\" ");
+                strRequest.Append("content=\"" + SecurityElement.Escape(entityinfo.content) + "\" />");
                 strRequest.Append("</parameters>");
                 strRequest.Append("</request>");
                 string postData = strRequest.ToString();
@@ -731,7 +732,7 @@ namespace SysFrame
                                          "<service bl=\"net.valtavan.cs.bl.ClientUpdateBL\" function=\"updateVersion\"/>" +
                                          "<parameters><parameter time_id=\"{5}\" user_id =\"{0}\" clientversion =\"{1}\" environment =\"{2}\"  serverversion =\"{3}\" identity = \"{4}\"/></parameters>" +
                                          "</request>",
-                                         m_userid, m_clientversion, m_environment, m_serverversion, m_identity, Global.Plugins.SysLogonInfo.DateTimeTicks);
+                                         SecurityElement.Escape(m_userid), m_clientversion, SecurityElement.Escape(m_environment), m_serverversion, m_identity, Global.Plugins.SysLogonInfo.DateTimeTicks);
                 }
                 else if (type.ToString().Equals("logout"))
                 {
@@ -741,7 +742,7 @@ namespace SysFrame
                                         "<security><session id=\"nosecurity\"/></security>" +
                                         "<service bl=\"net.valtavan.cs.bl.ClientUpdateBL\" function=\"logout\"/>" +
                                         "<parameters><parameter time_id=\"{0}\" user_id =\"{1}\" /></parameters>" +
-                                        "</request>", Global.Plugins.SysLogonInfo.DateTimeTicks, m_userid);
+                                        "</request>", Global.Plugins.SysLogonInfo.DateTimeTicks, SecurityElement.Escape(m_userid));
                 }
                
                 string szRet = string.Empty;
@@ -767,9 +768,8 @@ namespace SysFrame
                         string szRet2 = root.GetAttribute("result");
                         if (szRet2.ToLower().Equals("failure"))
                         {
-                            // This logs szRet, the transport message from the post, not the
-                            // content of the response.
-                            ToolsLibrary.Logger.wirte(ToolsLibrary.MsgType.ERROR, szRet);
+                            // This logs the server's failure message from the response head.
+                            ToolsLibrary.Logger.wirte(ToolsLibrary.MsgType.ERROR, root.GetAttribute("message"));
                         }
                     }
                 }
@@ -796,7 +796,7 @@ namespace SysFrame
                                            "<service bl=\"net.valtavan.cs.bl.ClientChooseLinkBL\" function=\"set_chooselink\"/>" +
                                            "<parameters><parameter user_id =\"{0}\" address =\"{1}\" test_time =\"{2}\"  logon_time =\"{3}\" /></parameters>" +
                                            "</request>", 
-                                           m_userid,
+                                           SecurityElement.Escape(m_userid),
                                            ToolsLibrary.GlobalInfo.g_oSelServiceEnvrionment.Trade_FullUrl,
                                            ToolsLibrary.GlobalInfo.g_AutoLinkTime,
                                            Global.Plugins.SysLogonInfo.DateTimeTicks

@@ -475,10 +475,10 @@ namespace SysFrame
                         szV = string.Format("{0}.{1}", szversion[0], szversion[1]);
                     }
 
-                    this.Text = Global.cProperties.Title;
-                    Global.Plugins.SystemText = Global.cProperties.Title;
                     Global.Plugins.SystamVersion = szV;
                 }
+                this.Text = Global.cProperties.Title;
+                Global.Plugins.SystemText = Global.cProperties.Title;
                 this.splitContainerMain.Panel1.BackgroundImage = (Image)Global.Plugins.SysResourceManager.GetObject("title.jpg");
                 this.notifyIconSysFrame.Icon = this.Icon;
                 this.notifyIconSysFrame.Text = this.Text;
@@ -543,7 +543,7 @@ namespace SysFrame
                 foreach (TreeNode tn in treeView.Nodes)
                 {
                     List<PluginInterface.IPlugin> PlugInCls = tn.Tag as List<PluginInterface.IPlugin>;
-                    if (PlugInCls[0].Name.CompareTo("Trade") == 0)
+                    if (PlugInCls != null && PlugInCls[0].Name.CompareTo("Trade") == 0)
                     {
                         TreeViewEventArgs e = new TreeViewEventArgs(tn);
                         treeView.SelectedNode = tn;
@@ -569,7 +569,7 @@ namespace SysFrame
                     foreach (TreeNode tn in treeView.Nodes)
                     {
                         List<PluginInterface.IPlugin> PlugInCls = tn.Tag as List<PluginInterface.IPlugin>;
-                        if (PlugInCls[0].Name.CompareTo("Message") == 0)
+                        if (PlugInCls != null && PlugInCls[0].Name.CompareTo("Message") == 0)
                         {
                             TreeViewEventArgs e1 = new TreeViewEventArgs(tn);
                             treeView.SelectedNode = tn;
@@ -724,6 +724,11 @@ namespace SysFrame
             catch (Exception ex)
             {
                 Logger.wirte(MsgType.ERROR, ex.Message);
+                // 检查已返回而后续步骤出错时，超时计时器已停，在这里恢复功能树
+                if (m_bIsUpdateCheckBack && !m_bIsUpdateTimeOut && !m_bIsUpdate && this.IsHandleCreated)
+                {
+                    this.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.CheckUpdate_Complete));
+                }
             }
         }
 
@@ -1206,12 +1211,14 @@ namespace SysFrame
                         LoginForm nf = new LoginForm(Plug[0], true);
                         if (nf.ShowDialog() == DialogResult.OK)
                         {
+                            nf.Dispose();
                             this.bAgencyfirst = true;
                             this.m_bIsAgencyLogin = true;
                             Global.Plugins.ReSetAgencyflag();
                         }
                         else
                         {
+                            nf.Dispose();
                             this.m_bAfterSelect = false;
                             this.m_bIsAgencyLogin = false;
                             return;
@@ -2006,6 +2013,11 @@ namespace SysFrame
                         // index 1. Both casts expect the control to be a Form.
                         if (splitContainerForm.Panel1.Controls[0].Name.CompareTo("ProgressCtrl") == 0)
                         {
+                            // 窗体未挂上时（如代理权限的会员）只有进度条，与没有窗体时一样
+                            if (this.splitContainerForm.Panel1.Controls.Count < 2)
+                            {
+                                return true;
+                            }
                             oMainForm = (System.Windows.Forms.Form)this.splitContainerForm.Panel1.Controls[1];
                         }
                         else
@@ -2215,6 +2227,7 @@ namespace SysFrame
                     g.DrawIcon(cIcon, new Rectangle(x + 4, 2, 20, 20));
                     g.DrawString(cText, cf, cb, x + 24 + 4, 3);
                     cb.Dispose();
+                    cf.Dispose();
                 }
             }
             catch (Exception ex)
@@ -2433,6 +2446,7 @@ namespace SysFrame
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             // Only Maximized and Normal are recorded, so restoring from the tray never returns to
             // Minimized.
             if (WindowState == FormWindowState.Maximized)

@@ -103,7 +103,7 @@ namespace SysFrame
             else if (SmsCheck.Text.Trim().Length != 6 || !IsNumeric(SmsCheck.Text))
             {
                 MessageBox.Show("手机校验码错误！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                RePassword.Focus();
+                SmsCheck.Focus();
                 Bfilter = false;
             }
 

@@ -165,11 +165,12 @@ namespace SysFrame
         {
             InitializeComponent();
             _IsAgency = isAgencyLogin;
+            // BindEnvironment initializes myPlugin again when the saved key matches no item.
+            myPlugin = plugin;
             // InitEnvrionment must run first, because BindEnvironment looks up the saved key among
             // the items it adds.
             InitEnvrionment();
             BindEnvironment();
-            myPlugin = plugin;
             // 先创建窗口句柄：验证码查询的回调只在句柄存在时更新界面，本机服务器应答很快
             CreateHandle();
             updatePic();
@@ -410,7 +411,8 @@ namespace SysFrame
                 g.Clear(Color.AliceBlue); //绘制背景图  
 
                 //画图片的边框线  
-                g.DrawRectangle(new Pen(Color.Black, 0), 0, 0, imgCode.Width - 1, imgCode.Height - 1);
+                using (Pen penBorder = new Pen(Color.Black, 0))
+                    g.DrawRectangle(penBorder, 0, 0, imgCode.Width - 1, imgCode.Height - 1);
 
                 //设置抗锯齿
                 g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -425,6 +427,7 @@ namespace SysFrame
                     int randy = rand.Next(0, imgCode.Height);
                     g.DrawRectangle(pneGreen, randx, randy, 1, 1);
                 }
+                pneGreen.Dispose();
 
                 char[] chars = randomCode.ToCharArray();  //将字符串转换成字符数组  
                 //文字水平排列方式   
@@ -463,7 +466,11 @@ namespace SysFrame
 
                     g.RotateTransform(-rndAngle);
                     g.TranslateTransform(2, -dot.Y);
+                    f.Dispose();
+                    b.Dispose();
                 }
+                g.Dispose();
+                format.Dispose();
 
                 pbVerifyCode.Image = imgCode;
             }
@@ -779,7 +786,7 @@ namespace SysFrame
             Global.Plugins.SysLogonInfo.TraderID = username.Text.Trim();
             Global.Plugins.SysLogonInfo.Password = password.Text.Trim();
             Global.Plugins.SysLogonInfo.m_szVeridCode = tbVerifyCode.Text.Trim();
-            Global.Plugins.SysLogonInfo.m_szVeridUUID = m_oVeriRespVO.VALID_UUID;
+            Global.Plugins.SysLogonInfo.m_szVeridUUID = m_oVeriRespVO == null ? string.Empty : m_oVeriRespVO.VALID_UUID;
             Global.Plugins.SysLogonInfo.VersionInfo = GlobalInfo.g_szSystemVersion;
 
             bool flag = false;
@@ -819,6 +826,7 @@ namespace SysFrame
                 catch (Exception)
                 {
                     this.DialogResult = DialogResult.No;
+                    return;
                 }
                 // ChgPWD "1" marks an initial password that was never changed. The user must
                 // change it now, or the plugin is disposed and the login ends with No.
@@ -1275,7 +1283,7 @@ namespace SysFrame
                     }
                     // The network settings have changed, so the plugin is initialized again before
                     // the captcha reloads.
-                    tradePlugin.Initialize();
+                    (tradePlugin ?? myPlugin).Initialize();
                     if (GlobalInfo.g_AutoLink && GlobalInfo.g_IsShowAutoLink)
                     {
                         AutoTestLinks test = new AutoTestLinks();

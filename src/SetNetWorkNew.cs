@@ -287,6 +287,11 @@ namespace SysFrame
             catch (Exception ex)
             {
                 Logger.wirte(ex);
+                // 测速中途出错时也要恢复按钮和列表
+                if (this.IsHandleCreated)
+                {
+                    this.BeginInvoke(new CallbackTestSpeed(this.InvokeTestSpeed));
+                }
             }
         }
 
@@ -422,7 +427,7 @@ namespace SysFrame
             catch (Exception Exc)
             {
                 Logger.wirte(MsgType.Error, Exc.ToString());
-                MessageBox.Show("系统消息", Exc.ToString());
+                MessageBox.Show(Exc.ToString(), "系统消息");
             }
         }
 

@@ -274,8 +274,8 @@ namespace SysFrame
         private void HandleCreated()
         {
             // BeginInvoke needs the window handle, so pool threads poll every 100 ms until the
-            // form has one.
-            while (!this.IsHandleCreated)
+            // form has one, and stop once the dialog has closed.
+            while (!this.IsHandleCreated && isActive)
             {
                 Thread.Sleep(100);
             }
@@ -396,6 +396,8 @@ namespace SysFrame
             catch (Exception ex)
             {
                 Logger.wirte(ex);
+                // 对话框已关闭：放行等待这一行的 Loading
+                returnobj.Semaphores.Set();
             }
         }
         /// <summary>
@@ -566,6 +568,7 @@ namespace SysFrame
                     }
                     TestSpeedFun(test);
                 }
+                p.Dispose();
             }
             catch (Exception ex)
             {
@@ -575,6 +578,7 @@ namespace SysFrame
 
         private void TestSpeedForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            isActive = false;
 
         }
 

@@ -51,6 +51,8 @@ namespace SysFrame
 
             //绘制图形，和直接绘出无界面闪烁
             e.Graphics.DrawImage(memberimage, e.ClipRectangle.X, e.ClipRectangle.Y);
+            dc.Dispose();
+            memberimage.Dispose();
         }
 
         int indeximage = 0;
@@ -95,7 +97,11 @@ namespace SysFrame
             // row and copied to e.Bounds, so all coordinates are relative to the row's top-left
             // corner.
             if (e.Node.IsVisible == false)
+            {
+                gc.Dispose();
+                memberimage.Dispose();
                 return;
+            }
 
             //缩进 一层缩进
             int Indent = tv.Indent + 10;
@@ -187,8 +193,8 @@ namespace SysFrame
             }
             else
             {
-                Font lowerFont = new Font(this.Font.FontFamily, this.Font.Size - 0.25F);
-                TextRenderer.DrawText(gc, e.Node.Text, lowerFont, textBoundsDepart, Color.LightGray, Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.NoClipping);
+                using (Font lowerFont = new Font(this.Font.FontFamily, this.Font.Size - 0.25F))
+                    TextRenderer.DrawText(gc, e.Node.Text, lowerFont, textBoundsDepart, Color.LightGray, Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.NoClipping);
             }
 
             //点的大小
@@ -255,7 +261,7 @@ namespace SysFrame
                     {
                         gc.FillRectangle(fillBrush, bounds1.Left + 2, 1 + (e.Bounds.Height >> 1), dotImageSize, 1);
 
-                        gc.FillRectangle(fillBrush, Indent / 2 - 3, e.Bounds.Height / 2 - 3, 1, dotImageSize);
+                        gc.FillRectangle(fillBrush, bounds1.Left + 2 + (dotImageSize >> 1), e.Bounds.Height / 2 - 3, 1, dotImageSize);
                     }
                 }
             }
@@ -373,6 +379,8 @@ namespace SysFrame
 
             // The finished row bitmap is copied onto the control in one call.
             dc.DrawImage(memberimage, e.Bounds.X, e.Bounds.Y);
+            gc.Dispose();
+            memberimage.Dispose();
 
         }
 

@@ -105,6 +105,8 @@ namespace StubPlugins
             CloseForm();
             IsLoad = false;
             m_oForm = CreateForm("TMainForm");
+            // 宿主不挂上界面时（代理权限的会员）服务器事件也经界面句柄回到界面线程
+            IntPtr hForm = m_oForm.Handle;
             return m_oForm;
         }
 

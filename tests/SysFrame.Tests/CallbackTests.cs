@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using HttpTrade.Zenvovel.MEBS.Lib;
@@ -104,9 +105,17 @@ namespace SysFrame.Tests
                 Assert.Contains("AgencyTrade", LoginTests.NodeNames(oFrame));
                 TreeView tvTree = TestEnv.Get<TreeView>(oFrame, "treeView");
                 SplitContainer scForm = TestEnv.Get<SplitContainer>(oFrame, "splitContainerForm");
-                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000001", "111111", ""));
+                Ui.When<SetNetWorkNew>(f => TestEnv.Get<Button>(f, "b_ok").PerformClick());
+                Ui.When<LoginForm>(f =>
+                {
+                    // 在电话交易的登录框里改网络设置；验证码应答为空时机构照样登录
+                    TestEnv.Get<Button>(f, "btSetNetWork").PerformClick();
+                    typeof(LoginForm).GetField("m_oVeriRespVO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, null);
+                    LoginTests.Submit(f, "100000000000001", "111111", "");
+                });
                 LoginTests.ClickNode(oFrame, "AgencyTrade");
                 Assert.True(Ui.WaitFor(() => oFrame.m_bIsAgencyLogin && tvTree.Enabled && scForm.Panel1.Controls.OfType<Form>().Any(f => f.Text == "电话交易" && f.Controls["lbTitle"].Text.Contains("张三"))), Ui.Dump());
+                Assert.Empty(Ui.Messages);
 
                 Ui.Answer(DialogResult.Cancel);
                 tvTree.SelectedNode = tvTree.Nodes["message"];
@@ -118,6 +127,34 @@ namespace SysFrame.Tests
                 tvTree.SelectedNode = tvTree.Nodes["message"];
                 Assert.True(Ui.WaitFor(() => !oFrame.m_bIsAgencyLogin && tvTree.Enabled), Ui.Dump());
                 Assert.True(oFrame.m_bIsLogin);
+                Ui.Answer(DialogResult.OK);
+                oFrame.Close();
+            });
+        }
+
+        [Fact]
+        public void MemberWithAgentCompetenceTakesServerEventsAndArrowKeysWithoutTradeOrMessageNodes()
+        {
+            Ui.Run(delegate
+            {
+                TestEnv.Reset("Test");
+                Ui.When<LoginForm>(f => LoginTests.Submit(f, "100000000000006", "666666", "1234"));
+                Frame oFrame = new Frame(new string[0]);
+                oFrame.Show();
+                TreeView tvTree = TestEnv.Get<TreeView>(oFrame, "treeView");
+                Control.ControlCollection aPanel1 = TestEnv.Get<SplitContainer>(oFrame, "splitContainerForm").Panel1.Controls;
+                // 交易界面载入后没有挂上，Panel1 只有隐藏的进度条
+                Assert.True(Ui.WaitFor(() => oFrame.m_bIsLogin && aPanel1.Count == 1 && aPanel1[0].Name == "ProgressCtrl" && !aPanel1[0].Visible && !TestEnv.Get<bool>(oFrame, "Logon") && tvTree.Enabled), Ui.Dump());
+                Assert.Equal(new[] { "web", "AgencyTrade", "logout", "chgPwd" }, LoginTests.NodeNames(oFrame));
+                object[] aoArg = { new Message(), Keys.Down };
+                Assert.True((bool)TestEnv.Call(oFrame, "ProcessCmdKey", aoArg));
+
+                Event("100000000000006", "sysmessage");
+                Event("100000000000006", "lock");
+                Assert.True(Ui.WaitFor(() => !tvTree.Enabled), Ui.Dump());
+                Event("100000000000006", "unlock");
+                Assert.True(Ui.WaitFor(() => tvTree.Enabled), Ui.Dump());
+                Assert.Empty(Ui.Messages);
                 Ui.Answer(DialogResult.OK);
                 oFrame.Close();
             });

@@ -58,6 +58,10 @@ namespace SysFrame.Tests
                 NotifyIcon niTray = TestEnv.Get<NotifyIcon>(oFrame, "notifyIconSysFrame");
                 Assert.True(niTray.Visible);
                 Assert.Equal(oFrame.Text, niTray.Text);
+                bool bResized = false;
+                oFrame.Resize += delegate { bResized = true; };
+                oFrame.Width += 40;
+                Assert.True(bResized);
                 CloseFrame(oFrame);
             });
         }

@@ -43,6 +43,12 @@ namespace SysFrame.Tests
                     Assert.Contains((string)Cell(dgServers, i, "NetSpeed"), aszLabel);
                 }
                 Assert.Equal(DBNull.Value, Cell(dgServers, 2, "SpeedInfo"));
+                // 探测出错（缺少服务器来源）时测速同样结束，按钮恢复
+                ServerSource oSource = TradeLibrary.GetInstance().MultiServerSource[1];
+                TradeLibrary.GetInstance().MultiServerSource.Remove(1);
+                TestEnv.Get<Button>(fNet, "b_test").PerformClick();
+                Assert.True(Ui.WaitFor(() => TestEnv.Get<Button>(fNet, "b_test").Enabled && !TestEnv.Get<Control>(fNet, "loadingCircle1").Visible));
+                TradeLibrary.GetInstance().MultiServerSource[1] = oSource;
 
                 TestEnv.Call(fNet, "dv_testspeed_CellMouseDown", dgServers, new DataGridViewCellMouseEventArgs(0, 2, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
                 Assert.Equal(true, Cell(dgServers, 0, "select"));
@@ -116,6 +122,11 @@ namespace SysFrame.Tests
                 Hashtable htConfig = Global.Plugins.ConfigurationInfo.getSection("Systems");
                 Assert.Equal("0", htConfig["CurServer"]);
                 Assert.Equal("2", htConfig["CurTelComServerNo"]);
+
+                // 对话框关闭后才结束的 ping 不再等待窗口句柄，并放行 Loading
+                returnParameter oLate = new returnParameter { ID = 1, IsSuccess = true };
+                Assert.True(System.Threading.Tasks.Task.Run(() => TestEnv.Call(fSpeed, "TestSpeedFun", oLate)).Wait(3000));
+                Assert.True(oLate.Semaphores.WaitOne(0));
             });
         }
 

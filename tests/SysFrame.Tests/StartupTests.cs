@@ -209,10 +209,12 @@ namespace SysFrame.Tests
             oReport.InstanceAutoLink();
             new ClientUpdate("http://127.0.0.1:18080/clientupdate", true, "100000000000001", "2.0.1", "实盘环境", "3.0", "0").Instance("logout");
             new ClientUpdate("http://127.0.0.1:18080/clientupdate", false, "100000000000009", "2.0.1", "实盘环境", "3.0", "0").Instance("logon");
+            oReport.AsySendData(new EClientInfo { user_id = "100000000000001", macadress = "00:16:3E:00:00:01", setuppath = "/opt/金&银/" });
             Func<string, bool> fnSent = s => TestEnv.ServerOutput.ToString().Contains(s);
             Assert.True(Ui.WaitFor(() => fnSent("function=\"updateVersion\"") && fnSent("function=\"logout\"") && fnSent("function=\"set_chooselink\"") && fnSent("ClientEnvironBL")));
             Assert.True(fnSent("time_id=\"" + szTicks + "\" user_id=\"100000000000001\" clientversion=\"2.0.1\" environment=\"实盘环境\" serverversion=\"3.0\" identity=\"0\""));
             Assert.True(fnSent("address=\"http://127.0.0.1:18081/tradeweb/\""));
+            Assert.True(Ui.WaitFor(() => fnSent("setuppath=\"/opt/金&amp;银/\"")));
             Assert.False(fnSent("100000000000009"));
         }
 
