@@ -19,6 +19,7 @@ namespace StubPlugins
     {
         private Thread m_thPoll;
         private volatile bool m_bPolling;
+        private SynchronizationContext m_oUiContext;
 
         public override string Name { get { return "Trade"; } }
         protected override string Title { get { return "交易"; } }
@@ -105,8 +106,7 @@ namespace StubPlugins
             CloseForm();
             IsLoad = false;
             m_oForm = CreateForm("TMainForm");
-            // 宿主不挂上界面时（代理权限的会员）服务器事件也经界面句柄回到界面线程
-            IntPtr hForm = m_oForm.Handle;
+            m_oUiContext = SynchronizationContext.Current;
             return m_oForm;
         }
 
@@ -176,6 +176,11 @@ namespace StubPlugins
             if (oForm != null && oForm.IsHandleCreated)
             {
                 oForm.BeginInvoke(new MethodInvoker(delegate { Raise(type); }));
+            }
+            else if (oForm != null && m_oUiContext != null)
+            {
+                // 宿主没有挂上界面（代理权限的会员）时经取界面时的界面线程上下文回调
+                m_oUiContext.Post(delegate { Raise(type); }, null);
             }
         }
 
