@@ -41,6 +41,7 @@ namespace SysFrame.Tests
                 LoginTests.ClickNode(oFrame, "message");
                 Assert.Equal("消息", tnMessage.Text);
                 Assert.Equal(oFrame.Text, TestEnv.Get<NotifyIcon>(oFrame, "notifyIconSysFrame").Text);
+                Assert.True(Ui.WaitFor(() => tvTree.Enabled && LoginTests.MainForm(oFrame) == null), Ui.Dump());
                 LoginTests.ClickNode(oFrame, "timebargin");
                 Assert.True(Ui.WaitFor(() => tvTree.Enabled && LoginTests.MainForm(oFrame) != null));
 

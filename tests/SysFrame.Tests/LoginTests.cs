@@ -185,8 +185,9 @@ namespace SysFrame.Tests
                 Assert.True(Ui.WaitFor(() => pbCode.Image != null));
                 Assert.Equal(ToolsLibrary.emServerProtocolVersion.Version20, ToolsLibrary.GlobalInfo.g_oServerVersion.enumVersion);
                 Assert.False(string.IsNullOrEmpty(TestEnv.Get<TradeInterface.Zenvovel.DataVO.VerificationCodeResponseVO>(fLogin, "m_oVeriRespVO").VALID_UUID));
+                System.Drawing.Image imgFirst = pbCode.Image;
                 Submit(fLogin, "100000000000001", "111111", "x");
-                Assert.True(Ui.WaitFor(() => Ui.Messages.Count == 1), Ui.Dump());
+                Assert.True(Ui.WaitFor(() => Ui.Messages.Count == 1 && pbCode.Image != null && pbCode.Image != imgFirst), Ui.Dump());
                 Assert.Equal("登录失败！验证码输入有误！", Ui.Messages[0]);
 
                 ComboBox cbEnvironment = TestEnv.Get<ComboBox>(fLogin, "cbEnvrionment");

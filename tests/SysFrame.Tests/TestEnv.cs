@@ -18,7 +18,18 @@ namespace SysFrame.Tests
     public static class TestEnv
     {
         private static TradeServer.TradeServer s_oServer;
-        public static readonly StringWriter ServerOutput = new StringWriter();
+        public static readonly StringWriter ServerOutput = new LockedWriter();
+
+        /// <summary>
+        /// 服务器线程写、测试线程读的控制台输出，读写都加锁
+        /// </summary>
+        private class LockedWriter : StringWriter
+        {
+            public override void Write(char value) { lock (this) base.Write(value); }
+            public override void Write(string value) { lock (this) base.Write(value); }
+            public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+            public override string ToString() { lock (this) return base.ToString(); }
+        }
 
         public static string Dir
         {
