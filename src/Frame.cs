@@ -1209,16 +1209,16 @@ namespace SysFrame
                     if (Plug[0].Name.Equals("AgencyTrade") && !m_bIsAgencyLogin)
                     {
                         LoginForm nf = new LoginForm(Plug[0], true);
-                        if (nf.ShowDialog() == DialogResult.OK)
+                        DialogResult enResult = nf.ShowDialog();
+                        nf.Dispose();
+                        if (enResult == DialogResult.OK)
                         {
-                            nf.Dispose();
                             this.bAgencyfirst = true;
                             this.m_bIsAgencyLogin = true;
                             Global.Plugins.ReSetAgencyflag();
                         }
                         else
                         {
-                            nf.Dispose();
                             this.m_bAfterSelect = false;
                             this.m_bIsAgencyLogin = false;
                             return;
