@@ -108,7 +108,7 @@ namespace SysFrame
 
         private Thread SendClientInfoThread = null;
 
-        public void Instance2()
+        public void InstanceClientInfo()
         {
             try
             {
@@ -139,7 +139,7 @@ namespace SysFrame
                 moSearch.Dispose();
             }
             // The caller owns the returned collection and disposes it after enumerating, as
-            // GetInfo1 to GetInfo5 do.
+            // GetMacAndIP to GetDiskInfo do.
             return att;
         }
 
@@ -176,18 +176,18 @@ namespace SysFrame
         {
             try
             {
-                // Each GetInfoN except GetInfo1's fallback path rethrows as a new Exception. The
+                // Each step except GetMacAndIP's fallback path rethrows as a new Exception. The
                 // first step that fails therefore skips all later steps, and their fields keep
-                // whatever EClientInfo held before. GetInfo2 runs after GetInfo1, so its CSName
-                // replaces any host name that GetInfo1's DNS fallback stored in sname.
-                GetInfo1(infoall);
-                GetInfo2(infoall);
-                GetInfo3(infoall);
-                GetInfo4(infoall);
-                GetInfo5(infoall);
-                GetInfo6(infoall);
-                GetInfo7(infoall);
-                GetInfo8(infoall);
+                // whatever EClientInfo held before. GetOSInfo runs after GetMacAndIP, so its
+                // CSName replaces any host name that GetMacAndIP's DNS fallback stored in sname.
+                GetMacAndIP(infoall);
+                GetOSInfo(infoall);
+                GetCpuInfo(infoall);
+                GetMemoryInfo(infoall);
+                GetDiskInfo(infoall);
+                GetFrameworkVersion(infoall);
+                GetFrameworkRunStatus(infoall);
+                GetSetupPath(infoall);
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace SysFrame
         /// 获取MAC地址和IP地址
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo1(EClientInfo entityinfo)
+        public void GetMacAndIP(EClientInfo entityinfo)
         {
             try
             {
@@ -302,7 +302,7 @@ namespace SysFrame
         /// 获取获取操作系统名，操作系统版本和操作系统版本编号，机器名
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo2(EClientInfo entityinfo)
+        public void GetOSInfo(EClientInfo entityinfo)
         {
             try
             {
@@ -347,7 +347,7 @@ namespace SysFrame
         /// 获取cpu系统架构，cpu名，cpu可用率
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo3(EClientInfo entityinfo)
+        public void GetCpuInfo(EClientInfo entityinfo)
         {
             try
             {
@@ -392,7 +392,7 @@ namespace SysFrame
         /// 获取内存大小和内存可用大小
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo4(EClientInfo entityinfo)
+        public void GetMemoryInfo(EClientInfo entityinfo)
         {
             try
             {
@@ -448,7 +448,7 @@ namespace SysFrame
         /// 获取磁盘大小和磁盘可用大小和客户端安装盘大小
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo5(EClientInfo entityinfo)
+        public void GetDiskInfo(EClientInfo entityinfo)
         {
             try
             {
@@ -505,7 +505,7 @@ namespace SysFrame
         /// 获取.NetFrameWork版本
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo6(EClientInfo entityinfo)
+        public void GetFrameworkVersion(EClientInfo entityinfo)
         {
             try
             {
@@ -542,7 +542,7 @@ namespace SysFrame
         /// 获取框架运行情况
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo7(EClientInfo entityinfo)
+        public void GetFrameworkRunStatus(EClientInfo entityinfo)
         {
             try
             {
@@ -558,7 +558,7 @@ namespace SysFrame
         /// 获取客户端安装路径
         /// </summary>
         /// <param name="entityinfo"></param>
-        public void GetInfo8(EClientInfo entityinfo)
+        public void GetSetupPath(EClientInfo entityinfo)
         {
             try
             {

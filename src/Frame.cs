@@ -2566,7 +2566,7 @@ namespace SysFrame
                     if (type == "logon")
                     {
                         // 登录时同时上报客户端机器信息
-                        test.Instance2();
+                        test.InstanceClientInfo();
                     }
                     //客户端自动联网切换
                     if (type == "logon" && GlobalInfo.g_AutoLink)

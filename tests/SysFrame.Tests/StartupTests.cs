@@ -205,7 +205,7 @@ namespace SysFrame.Tests
             string szTicks = Global.Plugins.SysLogonInfo.DateTimeTicks;
             ClientUpdate oReport = new ClientUpdate("http://127.0.0.1:18080/clientupdate", true, "100000000000001", "2.0.1", "实盘环境", "3.0", "0");
             oReport.Instance("logon");
-            oReport.Instance2();
+            oReport.InstanceClientInfo();
             oReport.InstanceAutoLink();
             new ClientUpdate("http://127.0.0.1:18080/clientupdate", true, "100000000000001", "2.0.1", "实盘环境", "3.0", "0").Instance("logout");
             new ClientUpdate("http://127.0.0.1:18080/clientupdate", false, "100000000000009", "2.0.1", "实盘环境", "3.0", "0").Instance("logon");
