@@ -106,22 +106,22 @@ namespace SysFrame
         /// <summary>
         /// 委托对象
         /// </summary>
-        private ReLoadHanlder d;
+        private ReLoadHanlder m_oReLoadHandler;
         public event ReLoadHanlder ReLoad
         {
             add
             {
-                d += value;
+                m_oReLoadHandler += value;
             }
             remove
             {
-                d -= value;
+                m_oReLoadHandler -= value;
             }
         }
         /// <summary>
         /// This is the height of Panel2 before a LockTradeForm message shrank it.
         /// </summary>
-        private int panel2Width = 0;
+        private int panel2Height = 0;
         private object Reloading = new object();
 
         public Frame(string[] args)
@@ -295,7 +295,7 @@ namespace SysFrame
 
 
         [System.Runtime.InteropServices.DllImport("User32.dll", SetLastError = true)]
-        private static extern int SendMessage(IntPtr hWnd, int WM_CHAR, int wParam, int lParam);
+        private static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
 
         /// <summary>
         /// 每隔一段时间保存交易协议统计记录
@@ -2078,7 +2078,7 @@ namespace SysFrame
                             // With horizontal orientation this is the height below the splitter.
                             // For example, Height 603 and SplitterDistance 323 give 280, which
                             // renewPanel2 uses to restore the same size.
-                            panel2Width = this.splitContainerForm.Height - this.splitContainerForm.SplitterDistance;
+                            panel2Height = this.splitContainerForm.Height - this.splitContainerForm.SplitterDistance;
                             this.splitContainerForm.IsSplitterFixed = true;
                             // This leaves a 10 px strip for Panel2, where
                             // splitContainerForm_Panel2_Paint draws the tab of the detached form.
@@ -2126,12 +2126,12 @@ namespace SysFrame
                 {
                     splitContainerForm.IsSplitterFixed = false;
                     // If the window has shrunk to the saved height or below, a third of the height
-                    // is used instead. For example, Height 240 with panel2Width 280 gives 80.
-                    if (splitContainerForm.Height > panel2Width)
+                    // is used instead. For example, Height 240 with panel2Height 280 gives 80.
+                    if (splitContainerForm.Height > panel2Height)
                     {
                         // For example, Height 603 minus 280 gives 323, so the splitter returns to
                         // where it was.
-                        splitContainerForm.SplitterDistance = splitContainerForm.Height - panel2Width;
+                        splitContainerForm.SplitterDistance = splitContainerForm.Height - panel2Height;
                     }
                     else
                     {
