@@ -90,8 +90,8 @@ namespace SysFrame
         private const double btSetNetWorkCY = 0.096938773989677429d;
 
         /// <summary>
-        /// Number of digits in the locally drawn captcha. tbVerifyCode.MaxLength is set to 4
-        /// separately in SetControlText.
+        /// Number of digits in the locally drawn captcha, and the length SetControlText allows in
+        /// tbVerifyCode.
         /// </summary>
         private const int CODELENGTH = 4;
 
@@ -564,7 +564,7 @@ namespace SysFrame
                     // entries are not added.
                     string key = kvs[0];
                     string value = kvs[1];
-                    string version = 1.ToString();
+                    string version = "1";
                     if (kvs.Length > 2)
                     {
                         version = kvs[2];
@@ -572,7 +572,7 @@ namespace SysFrame
                     EnvCBListItem cBListItem = null;
                     // Only a version field equal to "2" selects New; a missing or different value
                     // gives Old.
-                    if (version == 2.ToString())
+                    if (version == "2")
                     {
                         cBListItem = new EnvCBListItem(value, key, enServerVersion.New);
                     }
@@ -627,7 +627,7 @@ namespace SysFrame
                     pass = false;
                 }
 
-                if (!(pass))
+                if (!pass)
                 {
                     return;
                 }
@@ -681,7 +681,7 @@ namespace SysFrame
                 object myObject = Global.Plugins.SysResourceManager.GetObject(bitmapKey);
                 if (myObject != null)
                 {
-                    Bitmap bitmapBG = new Bitmap((Bitmap)((Image)myObject));
+                    Bitmap bitmapBG = new Bitmap((Image)myObject);
                     BitmapRegion.CreateControlRegion(this, bitmapBG);
                 }
 
@@ -714,7 +714,7 @@ namespace SysFrame
                 loadingCircle1.Visible = false;
 
                 //验证码长度
-                tbVerifyCode.MaxLength = 4;
+                tbVerifyCode.MaxLength = CODELENGTH;
                 forgePwd.Visible = true;
                 username.Focus();
             }
@@ -832,8 +832,8 @@ namespace SysFrame
                 // change it now, or the plugin is disposed and the login ends with No.
                 if (Global.Plugins.SysLogonInfo.ChgPWD.Equals("1"))
                 {
-                    DialogResult result = MessageBox.Show("您还未修改原始密码，为了您的交易安全，请及时修改！", "温馨提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    ChangePW loginChangePW = new ChangePW(myPlugin, Tools.StrToBool(((string)(htConfig["ForceChangePassword"])), false));
+                    MessageBox.Show("您还未修改原始密码，为了您的交易安全，请及时修改！", "温馨提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    ChangePW loginChangePW = new ChangePW(myPlugin, Tools.StrToBool((string)htConfig["ForceChangePassword"], false));
                     loginChangePW.ShowDialog();
                     if (loginChangePW.DialogResult == DialogResult.No)
                     {
@@ -970,8 +970,7 @@ namespace SysFrame
                 if (isDisplayBalance)
                 {
                     //结算单
-                    string loadAddress;
-                    loadAddress = "http://" + myPlugin.IpAddress + ":" + myPlugin.Port;
+                    string loadAddress = "http://" + myPlugin.IpAddress + ":" + myPlugin.Port;
                     string reportUrl = (string)htConfig["ReportUrl"];
                     loadAddress = loadAddress + reportUrl;
                     BalanceForm oBF = new BalanceForm();
