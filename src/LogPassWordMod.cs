@@ -231,7 +231,7 @@ namespace SysFrame
             param.Add(ToolsLibrary.SystemKey.Key_SmsCheck_Type, "3");
 
             ToolsLibrary.MessageStruct message = new ToolsLibrary.MessageStruct();
-            message.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, (int)ToolsLibrary.enMessageType.MsgReportSmsCheck, 0, DateTime.Now.Ticks);
+            message.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, ToolsLibrary.enMessageType.MsgReportSmsCheck, 0, DateTime.Now.Ticks);
             message.Sender = m_szIdentity;
             message.Receiver = ToolsLibrary.GlobalInfo.g_szBizServiceIdentity;
             message.Content = param;
@@ -248,7 +248,7 @@ namespace SysFrame
             param.Add(ToolsLibrary.SystemKey.Key_PasswordMod_NewPwd, NewPassword.Text.Trim());
 
             ToolsLibrary.MessageStruct message = new ToolsLibrary.MessageStruct();
-            message.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, (int)ToolsLibrary.enMessageType.MsgReportPasswordMod, 0, DateTime.Now.Ticks);
+            message.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, ToolsLibrary.enMessageType.MsgReportPasswordMod, 0, DateTime.Now.Ticks);
             message.Sender = m_szIdentity;
             message.Receiver = ToolsLibrary.GlobalInfo.g_szBizServiceIdentity;
             message.Content = param;

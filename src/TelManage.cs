@@ -274,7 +274,7 @@ namespace SysFrame
                             }
                         }
                         break;
-                    case 45002:
+                    case enMessageType.MsgReportSmsCheck:
                         //验证码请求返回
                         loadingCircle.Visible = false;
                         if (msg.MsgType == enClientMessageType.Publish)
@@ -445,7 +445,7 @@ namespace SysFrame
             MessageStruct message = new MessageStruct();
             // The first format argument is the message id that MsgResponse switches on. The tick
             // count makes each Sign differ between requests.
-            message.Sign = string.Format(GlobalInfo.g_MsgFormat, 45002, 0, System.DateTime.Now.Ticks);
+            message.Sign = string.Format(GlobalInfo.g_MsgFormat, enMessageType.MsgReportSmsCheck, 0, System.DateTime.Now.Ticks);
             message.Sender = m_szIdentity;
             message.Receiver = GlobalInfo.g_szBizServiceIdentity;
             message.Content = dict;

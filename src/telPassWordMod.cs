@@ -171,7 +171,7 @@ namespace SysFrame
             {
                 switch (msg.MsgId)
                 {
-                    case 45002:
+                    case enMessageType.MsgReportSmsCheck:
                         {
                             loadingCircle.Visible = false;
 
@@ -206,7 +206,7 @@ namespace SysFrame
                             }
                         }
                         break;
-                    case 45006:
+                    case enMessageType.MsgReportPasswordMod:
                         {
                             loadingCircle.Visible = false;
 
@@ -283,7 +283,7 @@ namespace SysFrame
 
             MessageStruct SendMsg = new MessageStruct();
             // Uses id 45002, the same number MsgResponse handles for the code request.
-            SendMsg.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, 45002, 0, DateTime.Now.Ticks);
+            SendMsg.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, enMessageType.MsgReportSmsCheck, 0, DateTime.Now.Ticks);
             SendMsg.Sender = m_szIdentity;
             SendMsg.Receiver = GlobalInfo.g_szBizServiceIdentity;
             SendMsg.Content = service_msg;
@@ -304,7 +304,7 @@ namespace SysFrame
             service_msg.Add(ToolsLibrary.SystemKey.Key_PasswordMod_NewPwd, textPassWord.Text.Trim());
 
             MessageStruct SendMsg = new MessageStruct();
-            SendMsg.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, 45006, 0, DateTime.Now.Ticks);
+            SendMsg.Sign = string.Format(ToolsLibrary.GlobalInfo.g_MsgFormat, enMessageType.MsgReportPasswordMod, 0, DateTime.Now.Ticks);
             SendMsg.Sender = m_szIdentity;
             SendMsg.Receiver = GlobalInfo.g_szBizServiceIdentity;
             SendMsg.Content = service_msg;
