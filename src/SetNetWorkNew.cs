@@ -89,8 +89,8 @@ namespace SysFrame
             try
             {
                 cbRunMode.Items.Clear();
-                EnvCBListItem item = new EnvCBListItem(((int)RunMode.normal).ToString("d"), "普通模式");
-                EnvCBListItem item2 = new EnvCBListItem(((int)RunMode.compatible).ToString("d"), "兼容模式");
+                EnvCBListItem item = new EnvCBListItem(RunMode.normal.ToString("d"), "普通模式");
+                EnvCBListItem item2 = new EnvCBListItem(RunMode.compatible.ToString("d"), "兼容模式");
                 cbRunMode.Items.Add(item);
                 cbRunMode.Items.Add(item2);
                 // Keys are the numeric RunMode values as text, and they are matched
@@ -317,11 +317,8 @@ namespace SysFrame
                             // B. A time above every bound leaves NetSpeed unchanged.
                             if (LinkTime[Convert.ToInt32(dr.Cells["ID"].Value)].TotalMilliseconds <= oSpeedRange.Range)
                             {
-                                if (LinkTime[Convert.ToInt32(dr.Cells["ID"].Value)].TotalMilliseconds <= oSpeedRange.Range)
-                                {
-                                    dr.Cells["NetSpeed"].Value = oSpeedRange.Info;
-                                    break;
-                                }
+                                dr.Cells["NetSpeed"].Value = oSpeedRange.Info;
+                                break;
                             }
                         }
                     }
@@ -510,7 +507,7 @@ namespace SysFrame
                         if (ToolsLibrary.GlobalInfo.g_oWebProxy == null)
                         {
                             GlobalInfo.g_oWebProxy = WebRequest.GetSystemWebProxy();
-                            string strChack = GlobalInfo.g_oWebProxy.ToString();
+                            GlobalInfo.g_oWebProxy.ToString();
                         }
                     }
                     catch

@@ -46,7 +46,7 @@ namespace SysFrame
                 }
                 set
                 {
-                    OPTION_SORT = value.ToString();
+                    OPTION_SORT = value;
                 }
             }
 

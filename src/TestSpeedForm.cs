@@ -212,7 +212,7 @@ namespace SysFrame
                         //根据范围显示速度
                         foreach (SpeedRange sp in SpeedRangeList)
                         {
-                            if (returnobj.time <= sp.Range && returnobj.time <= sp.Range)
+                            if (returnobj.time <= sp.Range)
                             {
                                 temprow["SpeedInfo"] = sp.Info;
                                 break;
@@ -309,7 +309,6 @@ namespace SysFrame
         /// </summary>
         private void InvokeLoadDataGrid()
         {
-            TestSpeedParameter test = new TestSpeedParameter();
             try
             {
                 //设置TestSpeedGridView的列
