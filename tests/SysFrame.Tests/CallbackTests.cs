@@ -12,7 +12,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 插件回调主窗体（J10）与电话交易（J11）
+    /// 插件回调主窗体与电话交易
     /// </summary>
     public class CallbackTests
     {

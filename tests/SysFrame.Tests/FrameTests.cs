@@ -10,7 +10,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 主窗体的启动（J1）与窗口操作（J14）
+    /// 主窗体的启动与窗口操作
     /// </summary>
     public class FrameTests
     {

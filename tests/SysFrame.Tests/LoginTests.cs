@@ -8,7 +8,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 登录（J4）、切换环境（J5）、注销与修改密码（J9）
+    /// 登录、切换环境、注销与修改密码
     /// </summary>
     public class LoginTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 经消息中转站的业务：重置登录密码（J8）、手机号码管理与电话密码（J9）、签约协议（J15）
+    /// 经消息中转站的业务：重置登录密码、手机号码管理与电话密码、签约协议
     /// </summary>
     public class MessageTests
     {

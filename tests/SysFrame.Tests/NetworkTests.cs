@@ -11,7 +11,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 网络设置（J6）与自动选择链路（J7）
+    /// 网络设置与自动选择链路
     /// </summary>
     public class NetworkTests
     {

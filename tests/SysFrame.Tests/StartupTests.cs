@@ -13,7 +13,7 @@ using Xunit;
 namespace SysFrame.Tests
 {
     /// <summary>
-    /// 启动时的服务：程序更新（J2）、紧急公告（J3）、客户端统计（J12）、协议统计（J13）
+    /// 启动时的服务：程序更新、紧急公告、客户端统计、协议统计
     /// </summary>
     public class StartupTests
     {
