@@ -238,15 +238,15 @@ namespace SysFrame
                                 entityinfo.ip = Ip;
                                 entityinfo.sname = hostName;
 
-                                List<string> ip1 = GetMacByNetworkInterface();
-                                if (ip1 != null)
+                                List<string> macList = GetMacByNetworkInterface();
+                                if (macList != null)
                                 {
                                     // This is the first interface in the NetworkInterface list,
                                     // which need not be the WMI adapter. PhysicalAddress.ToString
                                     // gives hex digits without separators, for example
                                     // "001122AABBCC", not the "00:11:22:AA:BB:CC" form that WMI
                                     // gives.
-                                    entityinfo.macadress = ip1[0];
+                                    entityinfo.macadress = macList[0];
                                 }
                             }
                             catch (Exception ex)
@@ -284,10 +284,10 @@ namespace SysFrame
                     entityinfo.ip = Ip;
                     entityinfo.sname = hostName;
 
-                    List<string> ip1 = GetMacByNetworkInterface();
-                    if (ip1 != null)
+                    List<string> macList = GetMacByNetworkInterface();
+                    if (macList != null)
                     {
-                        entityinfo.macadress = ip1[0];
+                        entityinfo.macadress = macList[0];
                     }
                 }
                 catch (Exception ty)
@@ -459,7 +459,7 @@ namespace SysFrame
                 // "C:\App\" gives "C:", which is matched against DeviceID. A UNC install path such
                 // as "\\host\share" gives "\\", which never matches, so setupdiskremainsize is
                 // left unset.
-                string qq = yuan.Substring(0, 2);
+                string setupDrive = yuan.Substring(0, 2);
                 ManagementObjectCollection att = GetInfo("win32_logicalDisk");
                 foreach (ManagementObject mo in att)
                 {
@@ -476,12 +476,12 @@ namespace SysFrame
                             keyong += long.Parse(mo["FreeSpace"].ToString());
                         }
 
-                        if (mo["DeviceID"] != null && mo["FreeSpace"] != null && mo["DeviceID"].ToString() == qq)
+                        if (mo["DeviceID"] != null && mo["FreeSpace"] != null && mo["DeviceID"].ToString() == setupDrive)
                         {
                             // Free bytes on the install drive are converted to GB with one
                             // decimal, for example 53,687,091,200 bytes gives "50G".
-                            double ss5 = Math.Round(double.Parse(mo["FreeSpace"].ToString()) / 1024 / 1024 / 1024, 1);
-                            entityinfo.setupdiskremainsize = ss5.ToString() + "G";//客户端安装盘大小
+                            double setupDiskRemain = Math.Round(double.Parse(mo["FreeSpace"].ToString()) / 1024 / 1024 / 1024, 1);
+                            entityinfo.setupdiskremainsize = setupDiskRemain.ToString() + "G";//客户端安装盘大小
                         }
                     }
                 }
@@ -635,7 +635,7 @@ namespace SysFrame
         {
             // There is one entry per interface, in system order, and interfaces without a hardware
             // address add an empty string. The result is never null, so the callers' null checks
-            // always pass; with no interfaces, their ip1[0] throws into their catch.
+            // always pass; with no interfaces, their macList[0] throws into their catch.
             List<string> macList = new List<string>();
             NetworkInterface[] fNetCard = NetworkInterface.GetAllNetworkInterfaces();
             foreach (NetworkInterface netCard in fNetCard)
