@@ -2558,21 +2558,21 @@ namespace SysFrame
                     {
                         szClientUpdateServerAddress = Global.Plugins.ConfigurationInfo.getSection("Systems")["ClientUpdateServerAddress"].ToString();
                     }
-                    ClientUpdate test = new ClientUpdate(szClientUpdateServerAddress, bClientUpdateVisible, Global.Plugins.SysLogonInfo.TraderID.ToString(),
+                    ClientUpdate oClientUpdate = new ClientUpdate(szClientUpdateServerAddress, bClientUpdateVisible, Global.Plugins.SysLogonInfo.TraderID.ToString(),
                                         Global.Plugins.SysLogonInfo.VersionInfo.ToString(), Global.Plugins.SysLogonInfo.EnvironmentName.ToString(),
                                         GlobalInfo.g_oServerVersion.Version.ToString(), Global.Plugins.IdentityType.ToString()
                                         );
-                    test.Instance(type);
+                    oClientUpdate.Instance(type);
                     if (type == "logon")
                     {
                         // 登录时同时上报客户端机器信息
-                        test.InstanceClientInfo();
+                        oClientUpdate.InstanceClientInfo();
                     }
                     //客户端自动联网切换
                     if (type == "logon" && GlobalInfo.g_AutoLink)
                     {
                         // Automatic network switching is requested only on logon, never on logout.
-                        test.InstanceAutoLink();
+                        oClientUpdate.InstanceAutoLink();
                     }
                 }
                 #endregion
